@@ -150,6 +150,52 @@ namespace Northwoods.Go {
     }
   }
 
+  public interface IGoActionObject {
+    bool ActionEnabled { get; set; }
+    bool ActionActivated { get; set; }
+    void OnActionActivated(GoView view, GoInputEventArgs e);
+    void OnActionAdjusted(GoView view, GoInputEventArgs e);
+    void OnAction(GoView view, GoInputEventArgs e);
+  }
+
+  [Serializable]
+  public partial class GoToolAction : GoTool {
+    private IGoActionObject myObject;
+
+    public GoToolAction(GoView view) : base(view) { }
+
+    public bool AdjustedAutomatically { get; protected set; }
+
+    public override bool CanStart() {
+      for (GoObject o = View.PickObject(FirstInput.DocPoint, false); o != null; o = o.Parent) {
+        IGoActionObject a = o as IGoActionObject;
+        if (a != null && a.ActionEnabled) { myObject = a; return true; }
+      }
+      return false;
+    }
+
+    public override void Start() {
+      myObject.ActionActivated = true;
+      myObject.OnActionActivated(View, FirstInput);
+    }
+
+    public override void DoMouseMove() {
+      AdjustedAutomatically = false;
+      myObject.OnActionAdjusted(View, LastInput);
+    }
+
+    public override void DoMouseUp() {
+      IGoActionObject a = myObject;
+      StopTool();
+      if (a != null && a.ActionActivated) a.OnAction(View, LastInput);
+      if (a != null) a.ActionActivated = false;
+    }
+
+    public override void Stop() {
+      myObject = null;
+    }
+  }
+
   [ToolboxItem(true)]
   public partial class GoView : Control, INotifyPropertyChanged {
     private GoDocument myDocument;
@@ -165,6 +211,7 @@ namespace Northwoods.Go {
       Layers = new GoLayerCollection(null, this);
       Selection = new GoSelection(this);
       DraggingTool = new GoToolDragging(this);
+      MouseDownTools.Add(new GoToolAction(this));
       myVBar.Dock = DockStyle.Right;
       myHBar.Dock = DockStyle.Bottom;
       myVBar.Scroll += (s, e) => DocPosition = new PointF(DocPosition.X, myVBar.Value);
