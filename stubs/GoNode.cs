@@ -344,3 +344,99 @@ namespace Northwoods.Go {
     }
   }
 }
+
+namespace Northwoods.Go {
+  [Serializable]
+  public partial class GoBasicNode : GoNode {
+    private GoShape myShape;
+    private GoText myLabel;
+    private GoPort myPort;
+    private int myLabelSpot = MiddleTop;
+
+    public GoBasicNode() {
+      Initializing = true;
+      myShape = new GoEllipse();
+      myShape.Selectable = false;
+      myShape.BrushColor = Color.White;
+      myShape.Size = new SizeF(20, 20);
+      Add(myShape);
+      myPort = new GoPort();
+      myPort.Style = GoPortStyle.None;
+      myPort.Brush = null;
+      Add(myPort);
+      myLabel = new GoText();
+      Add(myLabel);
+      Initializing = false;
+      LayoutChildren(null);
+    }
+
+    public SizeF MiddleLabelMargin { get; set; } = new SizeF(20, 10);
+    public bool AutoResizes { get; set; } = true;
+    public override GoText Label { get { return myLabel; } }
+    public GoPort Port { get { return myPort; } }
+
+    public GoShape Shape {
+      get { return myShape; }
+      set {
+        if (value == null || value == myShape) return;
+        value.Selectable = false;
+        if (myShape != null) {
+          value.Bounds = myShape.Bounds;
+          if (value.Brush == null) value.Brush = myShape.Brush;
+          InsertBefore(myShape, value);
+          Remove(myShape);
+        } else {
+          InsertBefore(null, value);
+        }
+        myShape = value;
+        LayoutChildren(null);
+      }
+    }
+
+    public int LabelSpot {
+      get { return myLabelSpot; }
+      set { myLabelSpot = value; LayoutChildren(null); }
+    }
+
+    public override PointF Location {
+      get { return myShape.Center; }
+      set {
+        PointF c = Location;
+        Position = new PointF(Position.X + value.X - c.X, Position.Y + value.Y - c.Y);
+      }
+    }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (Initializing || myShape == null) return;
+      Initializing = true;
+      if (myLabel != null && myLabelSpot == Middle) {
+        if (AutoResizes) {
+          PointF c = myShape.Center;
+          myShape.Size = new SizeF(myLabel.Width + 2 * MiddleLabelMargin.Width, myLabel.Height + 2 * MiddleLabelMargin.Height);
+          myShape.Center = c;
+        }
+        myLabel.Center = myShape.Center;
+      } else if (myLabel != null) {
+        PointF f = SpotFraction(myLabelSpot);
+        myLabel.SetSpotLocation(SpotAt(1 - f.X, 1 - f.Y), myShape, myLabelSpot);
+      }
+      if (myPort != null) myPort.Bounds = myShape.Bounds;
+      Initializing = false;
+    }
+
+    private static int SpotAt(float fx, float fy) {
+      foreach (int s in new int[] { TopLeft, MiddleTop, TopRight, MiddleRight, BottomRight, MiddleBottom, BottomLeft, MiddleLeft }) {
+        if (SpotFraction(s) == new PointF(fx, fy)) return s;
+      }
+      return Middle;
+    }
+
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      GoBasicNode copy = (GoBasicNode)base.CopyObject(env);
+      copy.myShape = env[myShape] as GoShape;
+      copy.myLabel = env[myLabel] as GoText;
+      copy.myPort = env[myPort] as GoPort;
+      return copy;
+    }
+  }
+}
