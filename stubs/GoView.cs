@@ -421,6 +421,7 @@ namespace Northwoods.Go {
         GoObject old = myHover;
         myHover = o;
         if (ObjectEnterLeave != null) ObjectEnterLeave(this, new GoObjectEnterLeaveEventArgs(old, o));
+        Invalidate();
       }
     }
 
