@@ -439,6 +439,7 @@ namespace Northwoods.Go {
       base.OnMouseDoubleClick(e);
       GoInputEventArgs input = MakeInput(e);
       GoObject o = PickObject(input.DocPoint, false);
+      if (o is GoText) StartEditing((GoText)o);
       if (o != null && ObjectDoubleClicked != null) ObjectDoubleClicked(this, new GoObjectEventArgs(o, input));
     }
 
