@@ -8,7 +8,7 @@ namespace Northwoods.Go {
     private TextBox myEditor;
     private GoText myEditedText;
 
-    public virtual void StartEditing(GoText text) {
+    public void StartEditing(GoText text) {
       GoObject node = text.ParentNode as GoObject;
       if (!AllowEdit || !text.Editable || node != null && !node.Editable) return;
       EndEditing();

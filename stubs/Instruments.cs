@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 namespace Northwoods.Go.Instruments {
   public static class IndicatorOrientation {
     public const System.Windows.Forms.Orientation Horizontal = System.Windows.Forms.Orientation.Horizontal;
-    public const System.Windows.Forms.Orientation Vertical = System.Windows.Forms.Orientation.Vertical;
   }
 
   public enum GraduatedScaleLabelStyle { Top, Lower }
@@ -120,14 +119,14 @@ namespace Northwoods.Go.Instruments {
 
     protected double Fraction(double val) { return Range == 0 ? 0 : (val - Minimum) / Range; }
 
-    public PointF GetNormal(double val) {
+    internal PointF GetNormal(double val) {
       double e = Range == 0 ? 1 : Range / 1000;
       PointF a = GetPointForValue(val - e), b = GetPointForValue(val + e);
       float dx = b.X - a.X, dy = b.Y - a.Y, d = (float)Math.Sqrt(dx * dx + dy * dy);
       return d == 0 ? new PointF(0, -1) : new PointF(dy / d, -dx / d);
     }
 
-    public static PointF Offset(PointF p, PointF n, float d) { return new PointF(p.X + n.X * d, p.Y + n.Y * d); }
+    internal static PointF Offset(PointF p, PointF n, float d) { return new PointF(p.X + n.X * d, p.Y + n.Y * d); }
 
     public virtual string GetLabelString(double val) { return val.ToString(); }
 
@@ -238,7 +237,7 @@ namespace Northwoods.Go.Instruments {
 
   [Serializable]
   public abstract class Indicator : GoShape, IGoActionObject {
-    public const int ChangedValue = 13300;
+    private const int ChangedValue = 13300;
     private double myValue;
 
     public Indicator() { BrushColor = Color.Red; }
@@ -326,13 +325,12 @@ namespace Northwoods.Go.Instruments {
     public override GraphicsPath MakePath() {
       PointF p = ValuePoint, n = Scale.GetNormal(Value), d = new PointF(-n.Y, n.X);
       float w = Dimensions.Width / 2, h = Dimensions.Height / 2;
+      PointF a = GraduatedScale.Offset(p, n, w), b = GraduatedScale.Offset(p, n, -w);
       GraphicsPath path = new GraphicsPath();
-      path.AddPolygon(new PointF[] {
-        GraduatedScale.Offset(GraduatedScale.Offset(p, n, w), d, h), GraduatedScale.Offset(GraduatedScale.Offset(p, n, w), d, -h),
-        GraduatedScale.Offset(GraduatedScale.Offset(p, n, -w), d, -h), GraduatedScale.Offset(GraduatedScale.Offset(p, n, -w), d, h) });
+      path.AddPolygon(new PointF[] { GraduatedScale.Offset(a, d, h), GraduatedScale.Offset(a, d, -h), GraduatedScale.Offset(b, d, -h), GraduatedScale.Offset(b, d, h) });
       if (Style == IndicatorSliderStyle.Notch) {
         path.StartFigure();
-        path.AddLine(GraduatedScale.Offset(p, n, w), GraduatedScale.Offset(p, n, -w));
+        path.AddLine(a, b);
       }
       return path;
     }

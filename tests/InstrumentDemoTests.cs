@@ -1,0 +1,194 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Northwoods.Go;
+using Northwoods.Go.Instruments;
+using Xunit;
+using InstrumentDemo;
+
+// Jobs I1-I7. The form's timer is stopped; ticks are sent through it by hand.
+public class InstrumentDemoTests : IDisposable {
+  readonly Form1 form;
+  readonly GoView view;
+  readonly Timer timer;
+
+  public InstrumentDemoTests() {
+    form = Ui.Show(new Form1());
+    view = Ui.Field<GoView>(form, "goView1");
+    timer = Ui.Field<Timer>(form, "timer1");
+    timer.Stop();
+  }
+
+  public void Dispose() { form.Dispose(); }
+
+  T Find<T>() { return view.Document.OfType<T>().Single(); }
+  void Tick() { Ui.Call(timer, "OnTick", EventArgs.Empty); }
+
+  static void DragValue(GoView v, Meter m, double from, double to) {
+    Ui.Drag(v, m.Scale.GetPointForValue(from), m.Scale.GetPointForValue(to));
+  }
+
+  [Fact]
+  public void I1_StartShowsEveryInstrumentAndTanksJoinedByPipes() {
+    Assert.All(new[] { typeof(BarMeter), typeof(BarMeterElliptical), typeof(KnobMeter), typeof(SliderMeter),
+        typeof(SliderMeterElliptical), typeof(Thermometer), typeof(Clock), typeof(TimelineGroup) },
+      t => Assert.Single(view.Document, o => o.GetType() == t));
+    Tank[] tanks = view.Document.OfType<Tank>().ToArray();
+    Pipe[] pipes = view.Document.OfType<Pipe>().ToArray();
+    Assert.True(tanks.Length >= 2 && pipes.Length >= 1);
+    Assert.All(pipes, p => Assert.Contains(tanks, t => t.OutPort == p.FromPort));
+    Assert.All(pipes, p => Assert.Contains(tanks, t => t.InPort == p.ToPort));
+    Clock c = Find<Clock>();
+    double diff = (DateTime.Now.TimeOfDay.TotalSeconds - (c.Hour * 3600 + c.Minute * 60 + c.Second) + 86400) % 86400;
+    Assert.True(diff <= 2);
+  }
+
+  [Fact]
+  public void I2_DraggingIndicatorsSetsValuesWithinTheScale() {
+    BarMeter bar = Find<BarMeter>();
+    DragValue(view, bar, bar.Indicator.Value, 85);
+    Assert.Equal(85, bar.Indicator.Value, 1);
+    DragValue(view, bar, 85, 140);
+    Assert.Equal(100, bar.Indicator.Value);
+    KnobMeter knob = Find<KnobMeter>();
+    Ui.Drag(view, knob.Indicator.Center, knob.Scale.GetPointForValue(42.3));
+    Assert.Equal(42, knob.Indicator.Value);
+    SliderMeter slider = Find<SliderMeter>();
+    DragValue(view, slider, slider.Indicator.Value, 70);
+    Assert.Equal(70, slider.Indicator.Value, 1);
+    BarMeterElliptical ell = Find<BarMeterElliptical>();
+    DragValue(view, ell, ell.Indicator.Value / 2, 100 / 3.0);
+    Assert.InRange(ell.Indicator.Value, 32.5, 34.5);
+    Assert.Matches(@"^3\d\.\d\d$", ell.Label.Text);
+  }
+
+  [Fact]
+  public void I3_ClockTicksEverySecond() {
+    Clock c = Find<Clock>();
+    c.SetTime(13, 5, 6);
+    Tick();
+    Assert.Equal("1:05:07pm", c.Label.Text);
+    Assert.Equal(1000, timer.Interval);
+  }
+
+  [Fact]
+  public void I4_TanksDrainThroughTheirPipesOnEachTick() {
+    Pipe p = view.Document.OfType<Pipe>().First();
+    Tank from = (Tank)p.FromPort.Node, to = (Tank)p.ToPort.Node;
+    double total = view.Document.OfType<Tank>().Sum(t => t.Value);
+    double before = from.Value;
+    Tick();
+    Assert.True(from.Value < before);
+    Assert.Equal(total, view.Document.OfType<Tank>().Sum(t => t.Value), 6);
+    Assert.All(view.Document.OfType<Tank>(), t => Assert.Equal(t.Value.ToString("n1"), t.Text));
+  }
+
+  [Fact]
+  public void I5_EditingATankLabelSetsItsLevel() {
+    Tank tank = view.Document.OfType<Tank>().First();
+    Point p = view.ConvertDocToView(tank.Label.Center);
+    Ui.Call(view, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+    TextBox box = view.Controls.OfType<TextBox>().Single();
+    box.Text = "250";
+    Ui.Key(box, Keys.Enter);
+    Assert.Equal(250, tank.Value);
+    Assert.Equal(250.0.ToString("n1"), tank.Text);
+    Assert.Empty(view.Controls.OfType<TextBox>());
+  }
+
+  [Fact]
+  public void I6_ThermometerBarSetsCelsiusAndFahrenheit() {
+    Thermometer th = Find<Thermometer>();
+    DragValue(view, th, th.Celsius, 40);
+    Assert.Equal(40, th.Celsius, 1);
+    Assert.Equal(104, th.Fahrenheit, 1);
+    PointF c = th.CelsiusScale.GetPointForValue(th.Celsius), f = th.FahrenheitScale.GetPointForValue(th.Fahrenheit);
+    Assert.Equal(c.Y, f.Y, 1);
+  }
+
+  [Fact]
+  public void I7_TimelineHasWeeksAndDaysFrom19January2004() {
+    Timeline[] t = Find<TimelineGroup>().OfType<Timeline>().ToArray();
+    Assert.Equal(new double[] { 7, 1 }, t.Select(x => x.TickUnit));
+    Assert.All(t, x => Assert.Equal(new DateTime(2004, 1, 19), DateTime.FromOADate(x.Minimum)));
+    Assert.Equal(new DateTime(2004, 2, 2).ToString("y"), t[0].GetLabelString(t[0].Minimum + 14));
+    Assert.Equal("20", t[1].GetLabelString(t[1].Minimum + 1));
+    Assert.True(t[1].Top > t[0].Top);
+  }
+
+  [Fact]
+  public void ClockHandsWrapAndTheDigitalTimeReads12AmPm() {
+    Clock c = new Clock();
+    c.SecondHand.Value = 60;
+    Assert.Equal(0, c.SecondHand.Value);
+    c.SecondHand.Value = 61.5;
+    Assert.Equal(1.5, c.SecondHand.Value);
+    c.HourHand.Value = 125;
+    Assert.Equal(5, c.HourHand.Value);
+    c.SetTime(0, 5, 7);
+    Assert.Equal("12:05:07am", c.Label.Text);
+    c.SetTime(12, 0, 0);
+    Assert.Equal("12:00:00pm", c.Label.Text);
+  }
+
+  [Fact]
+  public void ThermometerConvertsBetweenFahrenheitAndCelsius() {
+    Thermometer th = new Thermometer();
+    th.Fahrenheit = 212;
+    Assert.Equal(100, th.Celsius, 6);
+    th.Celsius = -40;
+    Assert.Equal(-40, th.Fahrenheit, 6);
+  }
+
+  [Fact]
+  public void TankLabelWithOtherTextPutsTheLevelBack() {
+    Tank tank = new Tank();
+    tank.Value = 300;
+    tank.Label.Text = "lots";
+    Assert.Equal(300, tank.Value);
+    Assert.Equal(300.0.ToString(), tank.Text);
+  }
+
+  [Fact]
+  public void DrainMovesOnlyWhatThePipesAndTheNextTankCanTake() {
+    Tank a = new Tank(), b = new Tank();
+    Pipe p = new Pipe();
+    p.FromPort = a.OutPort;
+    p.ToPort = b.InPort;
+    a.Value = 500;
+    b.Value = 100;
+    a.Drain();
+    Assert.Equal(500 - p.Rate, a.Value);
+    Assert.Equal(100 + p.Rate, b.Value);
+    b.Value = 995;
+    a.Drain();
+    Assert.Equal(1000, b.Value);
+    Assert.Equal(500 - p.Rate - 5, a.Value);
+  }
+
+  [Fact]
+  public void KnobMeterLaysItsScaleOutAsASquareInsideItsMargins() {
+    KnobMeter k = new KnobMeter();
+    k.Bounds = new RectangleF(0, 0, 200, 300);
+    RectangleF s = k.Scale.Bounds, bg = k.Background.Bounds;
+    Assert.Equal(new RectangleF(0, 0, 200, 300), bg);
+    Assert.Equal(s.Width, s.Height);
+    Assert.Equal(200 - 60, s.Width);
+    Assert.Equal(bg.X + bg.Width / 2, s.X + s.Width / 2, 3);
+    Assert.Equal(bg.Y + bg.Height / 2, s.Y + s.Height / 2, 3);
+    Assert.Equal(s, k.Indicator.Bounds);
+  }
+
+  [Fact]
+  public void BarMeterScaleEndsForShortAndLongBars() {
+    BarMeter m = new BarMeter();
+    m.Bounds = new RectangleF(0, 0, 50, 40);
+    GraduatedScaleLinear s = (GraduatedScaleLinear)m.Scale;
+    Assert.Equal(new PointF(13, 20), s.StartPoint);
+    Assert.Equal(new PointF(37, 20), s.EndPoint);
+    m.Bounds = new RectangleF(0, 0, 220, 40);
+    Assert.Equal(new PointF(20, 20), s.StartPoint);
+    Assert.Equal(new PointF(200, 20), s.EndPoint);
+  }
+}
