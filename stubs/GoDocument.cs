@@ -142,6 +142,7 @@ namespace Northwoods.Go {
       myTransaction = null;
     }
 
+    public bool IsUndoing { get { return myUndoing; } }
     public bool CanUndo() { return myUndo.Count > 0 && myTransaction == null; }
     public bool CanRedo() { return myRedo.Count > 0 && myTransaction == null; }
 

@@ -112,9 +112,14 @@ namespace Northwoods.Go {
 
     public virtual void LayoutChildren(GoObject childchanged) { }
 
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedBounds) SetBoundsQuietly(e.GetRect(undo));
+      else base.ChangeValue(e, undo);
+    }
+
     protected virtual void OnChildBoundsChanged(GoObject child, RectangleF old) {
       if (myRepositioning) return;
-      if (!Initializing) {
+      if (!Initializing && (Document == null || !Document.IsUndoing)) {
         myRepositioning = true;
         try { LayoutChildren(child); } finally { myRepositioning = false; }
       }
@@ -202,6 +207,7 @@ namespace Northwoods.Go {
   [Serializable]
   public partial class GoListGroup : GoGroup {
     private int myTopIndex;
+    private SizeF myFixedSize;
 
     public Orientation Orientation { get; set; } = Orientation.Vertical;
     public int Alignment { get; set; } = Middle;
@@ -228,6 +234,7 @@ namespace Northwoods.Go {
     public const int ChangedTopIndex = 2201;
 
     public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedBounds && !myFixedSize.IsEmpty) myFixedSize = e.GetRect(undo).Size;
       if (e.SubHint == ChangedTopIndex) TopIndex = e.GetInt(undo);
       else base.ChangeValue(e, undo);
     }
@@ -239,21 +246,29 @@ namespace Northwoods.Go {
       float across = vert ? MinimumItemSize.Width : MinimumItemSize.Height;
       foreach (GoObject o in this) across = Math.Max(across, vert ? o.Width : o.Height);
       PointF f = SpotFraction(Alignment);
+      float end = vert ? Top + myFixedSize.Height - BottomRightMargin.Height : Left + myFixedSize.Width - BottomRightMargin.Width;
+      bool full = false;
       for (int i = 0; i < Count; i++) {
         GoObject o = this[i];
-        o.Visible = i >= myTopIndex;
+        full |= !myFixedSize.IsEmpty && i >= myTopIndex && (vert ? y + o.Height : x + o.Width) > end;
+        o.Visible = i >= myTopIndex && !full;
+        float at = full ? end - (vert ? o.Height : o.Width) : vert ? y : x;
+        o.Position = vert ? new PointF(x + (across - o.Width) * f.X, at) : new PointF(at, y + (across - o.Height) * f.Y);
         if (!o.Visible) continue;
-        if (vert) {
-          o.Position = new PointF(x + (across - o.Width) * f.X, y);
-          y += o.Height + Spacing;
-        } else {
-          o.Position = new PointF(x, y + (across - o.Height) * f.Y);
-          x += o.Width + Spacing;
-        }
+        if (vert) y += o.Height + Spacing;
+        else x += o.Width + Spacing;
       }
     }
 
+    protected override void OnBoundsChanged(RectangleF old) {
+      if (Bounds.Size == old.Size) { base.OnBoundsChanged(old); return; }
+      myFixedSize = Bounds.Size;
+      base.OnBoundsChanged(new RectangleF(old.Location, Bounds.Size));
+      LayoutChildren(null);
+    }
+
     protected override RectangleF ComputeBounds() {
+      if (!myFixedSize.IsEmpty) return new RectangleF(Position, myFixedSize);
       if (Count == 0) return Bounds;
       RectangleF r = base.ComputeBounds();
       return new RectangleF(r.X - TopLeftMargin.Width, r.Y - TopLeftMargin.Height,

@@ -54,7 +54,7 @@ namespace Northwoods.Go {
     public IEnumerable<IGoLink> Links { get { return myLinks.ToArray(); } }
     public int LinksCount { get { return myLinks.Count; } }
 
-    public PointF GetLinkPoint(int spot, PointF other) {
+    public virtual PointF GetLinkPoint(int spot, PointF other) {
       GoObject po = PortObject ?? this;
       if (spot != NoSpot) return po.GetSpotLocation(spot);
       RectangleF r = po.Bounds;

@@ -177,6 +177,7 @@ namespace Northwoods.Go {
     public override void Start() {
       myObject.ActionActivated = true;
       myObject.OnActionActivated(View, FirstInput);
+      StartRepeating();
     }
 
     public override void DoMouseMove() {
@@ -192,6 +193,7 @@ namespace Northwoods.Go {
     }
 
     public override void Stop() {
+      StopRepeating();
       myObject = null;
     }
   }
