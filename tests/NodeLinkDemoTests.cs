@@ -1,0 +1,126 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Northwoods.Go;
+using Xunit;
+using Node_Link_Demo;
+
+// Jobs N1-N4, through Form1 as Main creates it, then the scrolling rules they rest on.
+public class NodeLinkDemoTests : IDisposable {
+  readonly Form1 form;
+  readonly GoView view;
+  readonly ScrollingRecordNode rec;
+
+  public NodeLinkDemoTests() {
+    form = Ui.Show(new Form1());
+    view = Ui.Field<GoView>(form, "goView1");
+    rec = view.Document.OfType<ScrollingRecordNode>().Single();
+  }
+
+  public void Dispose() { form.Dispose(); }
+
+  GoLink LinkFrom(int item) { return view.Document.OfType<GoLink>().Single(l => l.FromPort == rec.GetRightPort(item)); }
+
+  [Fact]
+  public void N1_StartLinksRecordItemsAndSequencedNodes() {
+    Assert.Equal(12, rec.ItemCount);
+    Assert.True(rec.ListGroup[4].Visible);
+    Assert.False(rec.ListGroup[5].Visible);
+    Assert.True(rec.ScrollBar.Visible);
+    Assert.NotNull(rec.TitleIcon.Image);
+    SequencedNode[] seq = view.Document.OfType<SequencedNode>().ToArray();
+    Assert.Equal(3, seq.Length);
+    Assert.IsType<SequencedNode>(LinkFrom(1).ToPort.Node);
+    Assert.Contains(view.Document.OfType<GoLink>(), l => l.FromPort == seq[0].BottomPort && l.ToPort == seq[1].TopPort);
+  }
+
+  [Fact]
+  public void N2_ButtonsAndThumbScrollOneUndoableStepEach() {
+    GoScrollBar sb = rec.ScrollBar;
+    float y = LinkFrom(1).GetPoint(0).Y;
+    Ui.Click(view, sb.DownButton.Center);
+    Assert.Equal(1, rec.ListGroup.TopIndex);
+    Assert.True(LinkFrom(1).GetPoint(0).Y < y);
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(0, rec.ListGroup.TopIndex);
+    Assert.Equal(y, LinkFrom(1).GetPoint(0).Y);
+
+    PointF t = sb.Thumb.Center;
+    Ui.Down(view, t);
+    Ui.Move(view, new PointF(t.X, t.Y + 10));
+    Ui.Move(view, new PointF(t.X, t.Y + 20));
+    Assert.Equal(2, rec.ListGroup.TopIndex);
+    Ui.Move(view, new PointF(t.X, t.Y + 10));
+    Ui.Up(view, new PointF(t.X, t.Y + 10));
+    Assert.Equal(1, rec.ListGroup.TopIndex);
+
+    // held down, the button repeats
+    Ui.Down(view, sb.DownButton.Center);
+    Stopwatch w = Stopwatch.StartNew();
+    while (rec.ListGroup.TopIndex < 4 && w.ElapsedMilliseconds < 3000) Application.DoEvents();
+    Ui.Up(view, sb.DownButton.Center);
+    Assert.True(rec.ListGroup.TopIndex >= 4);
+    Ui.Click(view, sb.UpButton.Center);
+    Assert.True(rec.ListGroup.TopIndex >= 3);
+  }
+
+  [Fact]
+  public void N3_HandleCollapsesAndExpandsKeepingScrollAndLinks() {
+    rec.ScrollDown(true);
+    PointF end = LinkFrom(7).GetPoint(0);
+    GoObject handle = rec.Titlebar[2];
+    Ui.Click(view, handle.Center);
+    Assert.False(rec.IsExpanded);
+    Assert.Equal(rec.Titlebar.Bounds, rec.Bounds);
+    Assert.False(rec.ScrollBar.Visible);
+    Assert.True(Math.Abs(LinkFrom(7).GetPoint(0).Y - rec.Titlebar.Center.Y) < 1);
+    Ui.Click(view, handle.Center);
+    Assert.True(rec.IsExpanded);
+    Assert.Equal(3, rec.ListGroup.TopIndex);
+    Assert.Equal(end, LinkFrom(7).GetPoint(0));
+  }
+
+  [Fact]
+  public void N4_ItemsAreAddedWithPortsAndTextsReadAndWritten() {
+    rec.InsertString(1, "inserted");
+    Assert.Equal(13, rec.ItemCount);
+    Assert.Equal("inserted", rec.GetString(1));
+    Assert.Equal(rec.ListGroup[1].Top, rec.GetRightPort(1).Top);
+    rec.SetString(1, "changed");
+    Assert.Equal("changed", rec.GetString(1));
+    rec.AddString("last");
+    Assert.Equal(14, rec.ItemCount);
+    Assert.Equal("", rec.GetString(13));
+    Assert.Same(rec, rec.GetRightPort(13).Parent);
+  }
+
+  [Fact]
+  public void DoScrollStopsAtTheFirstItemAndOnceTheLastShows() {
+    rec.ScrollUp(true);
+    Assert.Equal(0, rec.ListGroup.TopIndex);
+    Assert.False(view.Document.CanUndo());
+    for (int i = 0; i < 10; i++) rec.ScrollDown(false);
+    Assert.Equal(7, rec.ListGroup.TopIndex);
+    Assert.True(rec.ListGroup[11].Visible);
+    Assert.False(rec.ListGroup[6].Visible);
+  }
+
+  [Fact]
+  public void ScrollBarLayoutPlacesTheThumbAndHidesWhenAllFit() {
+    GoScrollBar sb = new GoScrollBar();
+    GoRectangle body = new GoRectangle();
+    body.Bounds = new RectangleF(0, 0, 150, 100);
+    sb.Layout(body, 2, 10, 5);
+    Assert.True(sb.Visible && sb.Thumb.Visible);
+    Assert.Equal(sb.UpButton.Bottom + 13.6f, sb.Thumb.Top, 3);
+    Assert.Equal(34f, sb.Thumb.Height, 3);
+    sb.Layout(body, 0, 5, 5);
+    Assert.False(sb.Visible);
+    body.Height = 20;
+    sb.Layout(body, 0, 10, 2);
+    Assert.False(sb.Thumb.Visible);
+    Assert.Equal(8f, sb.UpButton.Height, 3);
+  }
+}
