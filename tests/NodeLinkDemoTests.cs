@@ -61,9 +61,10 @@ public class NodeLinkDemoTests : IDisposable {
     Stopwatch w = Stopwatch.StartNew();
     while (rec.ListGroup.TopIndex < 4 && w.ElapsedMilliseconds < 3000) Application.DoEvents();
     Ui.Up(view, sb.DownButton.Center);
-    Assert.True(rec.ListGroup.TopIndex >= 4);
+    int top = rec.ListGroup.TopIndex;
+    Assert.True(top >= 4);
     Ui.Click(view, sb.UpButton.Center);
-    Assert.True(rec.ListGroup.TopIndex >= 3);
+    Assert.Equal(top - 1, rec.ListGroup.TopIndex);
   }
 
   [Fact]
