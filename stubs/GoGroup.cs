@@ -121,7 +121,7 @@ namespace Northwoods.Go {
       UpdateBounds();
     }
 
-    internal void ChildBoundsChanged(GoObject child, RectangleF old) { OnChildBoundsChanged(child, old); }
+    internal void ChildBoundsChanged(GoObject child, RectangleF old) { if (!myRepositioning) OnChildBoundsChanged(child, old); }
 
     protected override RectangleF ComputeBounds() { return UnionBounds(myChildren, Bounds); }
 

@@ -42,7 +42,16 @@ namespace Northwoods.Go {
 
     public GoPort() { Size = new SizeF(6, 6); Brush = Brushes.Black; Pen = null; }
 
-    public GoPortStyle Style { get; set; } = GoPortStyle.Ellipse;
+    private GoPortStyle myStyle = GoPortStyle.Ellipse;
+    public GoPortStyle Style {
+      get { return myStyle; }
+      set {
+        GoPortStyle old = myStyle;
+        if (old == value) return;
+        myStyle = value;
+        Changed(ChangedStyle, (int)old, null, NullRect, (int)value, null, NullRect);
+      }
+    }
     public int FromSpot { get; set; } = NoSpot;
     public int ToSpot { get; set; } = NoSpot;
     public bool IsValidFrom { get; set; } = true;

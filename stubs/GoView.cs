@@ -44,16 +44,14 @@ namespace Northwoods.Go {
     public override void Add(GoObject obj) {
       if (obj == null || Contains(obj)) return;
       base.Add(obj);
-      obj.OnSelectionChanged(this, true);
-      if (View != null) View.Invalidate();
+      if (View != null) { obj.OnSelectionChanged(this, true); View.Invalidate(); }
     }
 
     public void Select(GoObject obj) { Clear(); Add(obj); }
 
     public override bool Remove(GoObject obj) {
       if (!base.Remove(obj)) return false;
-      obj.OnSelectionChanged(this, false);
-      if (View != null) View.Invalidate();
+      if (View != null) { obj.OnSelectionChanged(this, false); View.Invalidate(); }
       return true;
     }
 
@@ -70,7 +68,7 @@ namespace Northwoods.Go {
     }
 
     public virtual void AddSelectionHandles(GoSelection sel, GoObject selectedObject) { }
-    public virtual void RemoveSelectionHandles(GoSelection sel) { }
+    public virtual void RemoveSelectionHandles(GoSelection sel) { sel.RemoveHandles(this); }
   }
 
   [Serializable]
@@ -96,7 +94,7 @@ namespace Northwoods.Go {
 
   [Serializable]
   public partial class GoToolDragging : GoTool {
-    private PointF myLast;
+    private SizeF myOffset;
 
     public GoToolDragging(GoView view) : base(view) { }
 
@@ -108,7 +106,6 @@ namespace Northwoods.Go {
     }
 
     public override void Start() {
-      myLast = FirstInput.DocPoint;
       View.Document.StartTransaction();
     }
 
@@ -134,13 +131,14 @@ namespace Northwoods.Go {
       return eff;
     }
 
+    // The first dragged object follows the pointer, so a snap made on the way holds only while it lasts.
     public virtual void DoDragging(GoInputState evttype) {
-      if (evttype == GoInputState.Start) return;
+      if (EffectiveSelection == null || EffectiveSelection.Count == 0) return;
+      GoObject o = EffectiveSelection.First;
+      if (evttype == GoInputState.Start) myOffset = SubtractPoints(o.Position, FirstInput.DocPoint);
       PointF p = LastInput.DocPoint;
-      SizeF off = SubtractPoints(p, myLast);
-      myLast = p;
-      if (off.IsEmpty || EffectiveSelection == null) return;
-      View.MoveSelection(EffectiveSelection, off, true);
+      SizeF off = new SizeF(p.X + myOffset.Width - o.Position.X, p.Y + myOffset.Height - o.Position.Y);
+      View.MoveSelection(EffectiveSelection, off, evttype == GoInputState.Finish);
     }
 
     public override void Stop() {
@@ -212,6 +210,7 @@ namespace Northwoods.Go {
       Selection = new GoSelection(this);
       DraggingTool = new GoToolDragging(this);
       MouseDownTools.Add(new GoToolAction(this));
+      MouseDownTools.Add(new GoToolResizing(this));
       myVBar.Dock = DockStyle.Right;
       myHBar.Dock = DockStyle.Bottom;
       myVBar.Scroll += (s, e) => DocPosition = new PointF(DocPosition.X, myVBar.Value);
@@ -376,6 +375,7 @@ namespace Northwoods.Go {
       foreach (GoObject o in sel) {
         if (o.Parent != null && sel.Contains(o.Parent)) continue;
         o.Position = new PointF(o.Position.X + offset.Width, o.Position.Y + offset.Height);
+        if (grid && Grid != null) o.Location = Grid.FindNearestGridPoint(o.Location, o);
       }
     }
 
@@ -403,7 +403,6 @@ namespace Northwoods.Go {
       if (d != null && e.Button == MouseButtons.Left) {
         d.FirstInput = d.LastInput = FirstInput;
         d.CurrentObject = sel;
-        if (d.CanStart()) Tool = d;
       }
     }
 
@@ -411,6 +410,8 @@ namespace Northwoods.Go {
       base.OnMouseMove(e);
       LastInput = MakeInput(e);
       if (FirstInput != null && (Math.Abs(e.X - FirstInput.ViewPoint.X) > 2 || Math.Abs(e.Y - FirstInput.ViewPoint.Y) > 2)) myMoved = true;
+      GoToolDragging d = DraggingTool;
+      if (Tool == null && myMoved && FirstInput != null && d != null && d.CurrentObject != null && d.CanStart()) Tool = d;
       if (Tool != null) {
         Tool.LastInput = LastInput;
         if (myMoved || !(Tool is GoToolDragging)) Tool.DoMouseMove();
@@ -433,6 +434,7 @@ namespace Northwoods.Go {
         if (o != null && ObjectSingleClicked != null) ObjectSingleClicked(this, new GoObjectEventArgs(o, LastInput));
       }
       FirstInput = null;
+      if (DraggingTool != null) DraggingTool.CurrentObject = null;
     }
 
     protected override void OnMouseDoubleClick(MouseEventArgs e) {
@@ -448,6 +450,8 @@ namespace Northwoods.Go {
       base.OnKeyDown(e);
       if (e.Control && e.KeyCode == Keys.Z) Document.Undo();
       else if (e.Control && e.KeyCode == Keys.Y) Document.Redo();
+      else if (e.Control && e.KeyCode == Keys.C && AllowCopy) myClipboard = Selection.CopyArray();
+      else if (e.Control && e.KeyCode == Keys.V && AllowInsert) PasteCopies();
     }
   }
 }
