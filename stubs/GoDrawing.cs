@@ -9,6 +9,7 @@ namespace Northwoods.Go {
 
   [Serializable]
   public class GoDrawing : GoShape {
+    public const int ChangedFigure = 1601;
     private List<PointF> myPoints = new List<PointF>();
     private RectangleF myBox;
     private bool myClosed;
@@ -57,8 +58,15 @@ namespace Northwoods.Go {
         double dx = p.X - center.X, dy = p.Y - center.Y;
         pts.Add(new PointF((float)(center.X + dx * cos - dy * sin), (float)(center.Y + dx * sin + dy * cos)));
       }
+      PointF[] old = myPoints.ToArray();
       SetFigure(pts);
+      Changed(ChangedFigure, 0, old, NullRect, 0, pts.ToArray(), NullRect);
       Bounds = myBox;
+    }
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint != ChangedFigure) base.ChangeValue(e, undo);
+      else SetFigure(new List<PointF>((PointF[])e.GetValue(undo)));
     }
 
     public override GraphicsPath MakePath() {

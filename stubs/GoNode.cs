@@ -52,8 +52,15 @@ namespace Northwoods.Go {
         Changed(ChangedStyle, (int)old, null, NullRect, (int)value, null, NullRect);
       }
     }
-    public int FromSpot { get; set; } = NoSpot;
-    public int ToSpot { get; set; } = NoSpot;
+    private int myFromSpot = NoSpot, myToSpot = NoSpot;
+    public int FromSpot {
+      get { return myFromSpot; }
+      set { int old = myFromSpot; myFromSpot = value; if (old != value) Changed(ChangedFromSpot, old, null, NullRect, value, null, NullRect); }
+    }
+    public int ToSpot {
+      get { return myToSpot; }
+      set { int old = myToSpot; myToSpot = value; if (old != value) Changed(ChangedToSpot, old, null, NullRect, value, null, NullRect); }
+    }
     public bool IsValidFrom { get; set; } = true;
     public bool IsValidTo { get; set; } = true;
     public float EndSegmentLength { get; set; } = 10;
@@ -334,7 +341,7 @@ namespace Northwoods.Go {
       get { return myIcon != null ? myIcon.Center : base.Location; }
       set {
         PointF c = Location;
-        Position = new PointF(Position.X + value.X - c.X, Position.Y + value.Y - c.Y);
+        Position = new PointF(Position.X + (value.X - c.X), Position.Y + (value.Y - c.Y));
       }
     }
 

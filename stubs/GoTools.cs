@@ -22,6 +22,10 @@ namespace Northwoods.Go {
   public class GoHandle : GoRectangle, IGoHandle {
     public int HandleID { get; set; }
     internal GoObject HandledObject, SelectedObject;
+
+    protected override void OnObservedChanged(GoObject observed, int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
+      if (subhint == ChangedBounds && oldRect.Size == newRect.Size) Position = new PointF(Position.X + newRect.X - oldRect.X, Position.Y + newRect.Y - oldRect.Y);
+    }
   }
 
   public partial class GoSelection {
@@ -34,6 +38,7 @@ namespace Northwoods.Go {
       h.HandledObject = actual;
       h.SelectedObject = selected;
       h.Center = loc;
+      actual.AddObserver(h);
       if (!filled) h.Brush = null;
       View.Layers.Default.Add(h);
       myHandles.Add(h);
@@ -44,6 +49,7 @@ namespace Northwoods.Go {
       foreach (GoHandle h in myHandles.ToArray()) {
         if (owner != null && h.HandledObject != owner) continue;
         h.Remove();
+        h.HandledObject.RemoveObserver(h);
         myHandles.Remove(h);
       }
     }
@@ -52,6 +58,8 @@ namespace Northwoods.Go {
   }
 
   public partial class GoObject {
+    internal void RemoveObserver(GoObject o) { if (myObservers != null) myObservers.Remove(o); }
+
     public virtual IGoHandle CreateResizeHandle(int handleid) { return new GoHandle { HandleID = handleid }; }
 
     public virtual void DoResize(GoView view, RectangleF origRect, PointF newPoint, int whichHandle, GoInputState evttype, SizeF min, SizeF max) {
@@ -130,10 +138,12 @@ namespace Northwoods.Go {
   }
 
   public partial class GoPort {
-    public const int ChangedStyle = 2301;
+    public const int ChangedStyle = 2301, ChangedFromSpot = 2302, ChangedToSpot = 2303;
 
     public override void ChangeValue(GoChangedEventArgs e, bool undo) {
       if (e.SubHint == ChangedStyle) Style = (GoPortStyle)e.GetInt(undo);
+      else if (e.SubHint == ChangedFromSpot) FromSpot = e.GetInt(undo);
+      else if (e.SubHint == ChangedToSpot) ToSpot = e.GetInt(undo);
       else base.ChangeValue(e, undo);
     }
   }

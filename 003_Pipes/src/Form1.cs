@@ -76,6 +76,7 @@ namespace Pipes
         /// </summary>
         public void RotateSelection(bool clockwise)
         {
+            goView1.Document.StartTransaction();
             foreach (GoObject o in goView1.Selection)
             {
                 StickyNode n = o as StickyNode;
@@ -86,6 +87,7 @@ namespace Pipes
                     n.Icon.AddSelectionHandles(goView1.Selection, n);
                 }
             }
+            goView1.Document.FinishTransaction("Rotate");
         }
 
         private Button AddButton(string text, EventHandler click)

@@ -199,8 +199,10 @@ namespace Pipes
                 StickyPort sp = p as StickyPort;
                 if (sp != null && sp.ConnectedTo != null && !sp.CanConnectTo(sp.ConnectedTo))
                 {
-                    // Both sides are cleared so a join never points one way only.
-                    sp.ConnectedTo.ConnectedTo = null;
+                    // Both sides are cleared so a join never points one way only; a copied end still
+                    // names the original's partner, which does not name it back and keeps its join.
+                    if (sp.ConnectedTo.ConnectedTo == sp)
+                        sp.ConnectedTo.ConnectedTo = null;
                     sp.ConnectedTo = null;
                 }
             }
