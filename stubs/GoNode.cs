@@ -68,7 +68,7 @@ namespace Northwoods.Go {
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       foreach (IGoLink l in myLinks.ToArray()) {
-        GoLink gl = l as GoLink;
+        GoLink gl = l as GoLink ?? (l is GoLabeledLink ? ((GoLabeledLink)l).RealLink : null);
         if (gl != null) gl.CalculateStroke();
       }
     }
@@ -132,7 +132,9 @@ namespace Northwoods.Go {
       foreach (PointF p in myPoints) {
         x1 = Math.Min(x1, p.X); y1 = Math.Min(y1, p.Y); x2 = Math.Max(x2, p.X); y2 = Math.Max(y2, p.Y);
       }
+      RectangleF old = Bounds;
       SetBoundsQuietly(new RectangleF(x1, y1, x2 - x1, y2 - y1));
+      if (Parent != null) Parent.ChildBoundsChanged(this, old);
       InvalidateViews();
     }
 
@@ -207,7 +209,6 @@ namespace Northwoods.Go {
       PointF a = myFrom.GetLinkPoint(myFrom.FromSpot, myTo.Center);
       PointF b = myTo.GetLinkPoint(myTo.ToSpot, myFrom.Center);
       SetPoints(new PointF[] { a, b });
-      if (Parent != null) Parent.ChildBoundsChanged(this, Bounds);
     }
 
     public override GoObject CopyObject(GoCopyDictionary env) {

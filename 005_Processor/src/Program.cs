@@ -1,0 +1,12 @@
+using System;
+using System.Windows.Forms;
+
+namespace Processor {
+    static class Program {
+        [STAThread]
+        static void Main() {
+            Application.EnableVisualStyles();
+            Application.Run(new Form1());
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Northwoods.Go;
+using Xunit;
+using Processor;
+
+// Jobs R1-R4: Form1 opens its shipped flow diagram at start; files go through its own
+// LoadDocument and SaveDocument, which the Open and Save As commands call.
+public class ProcessorTests : IDisposable {
+  readonly Form1 form = Ui.Show(new Form1());
+  GoView View { get { return Ui.Field<GoView>(form, "goView1"); } }
+  List<RemoteConnectorNode> Connectors() { return View.Document.OfType<RemoteConnectorNode>().ToList(); }
+  List<FlowLink> Flows() { return View.Document.OfType<FlowLink>().ToList(); }
+  FlowLink Flow(string label) { return Flows().First(f => f.Label.Text == label); }
+
+  public void Dispose() { form.Dispose(); }
+
+  string Save() {
+    MemoryStream s = new MemoryStream();
+    Ui.Call(form, "SaveDocument", s);
+    return Encoding.UTF8.GetString(s.ToArray());
+  }
+
+  void Load(string xml) { Ui.Call(form, "LoadDocument", new MemoryStream(Encoding.UTF8.GetBytes(xml))); }
+
+  // Everything a file keeps, with nodes named by their place in the document.
+  List<string> Describe() {
+    List<RemoteConnectorNode> rcs = Connectors();
+    Func<IGoPort, int> at = p => rcs.FindIndex(n => n.Port == p);
+    var d = View.Document.OfType<GoComment>().Select(c => c.Text + " " + c.Position).ToList();
+    d.AddRange(rcs.Select(n => n.Text + " " + n.Location + " " + rcs.IndexOf(n.Other)));
+    d.AddRange(Flows().Select(f => at(f.FromPort) + ">" + at(f.ToPort) + " " + string.Join(",", f.RealLink.CopyPointsArray())
+      + " " + f.Label.Text + " " + f.Label.Segment + " " + f.Label.SegmentPercentage + " " + f.Label.Offset + " " + f.Label.Center));
+    return d;
+  }
+
+  [Fact]
+  public void R1_StartOpensTheShippedDiagram() {
+    Assert.Single(View.Document.OfType<GoComment>());
+    List<RemoteConnectorNode> rcs = Connectors();
+    Assert.Equal(new[] { "A", "A", "B", "B" }, rcs.Select(n => n.Text));
+    Assert.Same(rcs[1], rcs[0].Other);
+    Assert.Same(rcs[0], rcs[1].Other);
+    Assert.Same(rcs[3], rcs[2].Other);
+    FlowLink check = Flow("check order");
+    Assert.Same(rcs[0].Port, check.FromPort);
+    Assert.Same(rcs[2].Port, check.ToPort);
+    Assert.Equal(new PointF(260, 400), check.RealLink.GetPoint(2));
+    Assert.Equal(new[] { 4, 4, 2 }, Flows().Select(f => f.RealLink.PointsCount));
+  }
+
+  [Fact]
+  public void R2_EditingAConnectorsTextChangesItsPartner() {
+    List<RemoteConnectorNode> rcs = Connectors();
+    rcs[0].Label.Text = "Invoice";
+    Assert.Equal("Invoice", rcs[1].Text);
+    Assert.Equal("B", rcs[2].Text);
+    rcs[3].Label.Text = "Paid";
+    Assert.Equal("Paid", rcs[2].Text);
+  }
+
+  [Fact]
+  public void R3_SaveAndReopenGiveTheSameDiagram() {
+    Connectors()[2].Label.Text = "Stock";
+    Connectors()[1].Location = new PointF(500, 120);
+    View.Document.OfType<GoComment>().First().Position = new PointF(30, 500);
+    Flow("ship").Label.Offset = new SizeF(12, 0);
+    Flow("ship").LayoutChildren(null);
+    Flow("check order").RealLink.SetPoints(new[] { new PointF(120, 160), new PointF(200, 250), new PointF(120, 400) });
+    List<string> before = Describe();
+    string xml = Save();
+    foreach (string e in new[] { "<comment ", "<remoteconnector ", "<flow " }) Assert.Contains(e, xml);
+    Load(xml);
+    Assert.Equal(before, Describe());
+    Assert.Equal("Stock", Connectors()[3].Text);
+  }
+
+  [Fact]
+  public void R4_LabelsSitAtTheirSegmentPercentageAndOffset() {
+    Assert.Equal(new PointF(260, 280), Flow("check order").Label.Center);
+    Assert.Equal(new PointF(720, 324), Flow("approve").Label.Center);
+    Assert.Equal(new PointF(600, 280), Flow("ship").Label.Center);
+  }
+
+  const string Pair = "<root><remoteconnector id='1' xy='0 0' text='X' other='2' portid='p' />"
+    + "<remoteconnector id='2' xy='100 0' text='X' other='1' portid='q' />";
+
+  // Absent segment and percentage read as 3 and 50; an unset offset is not written.
+  [Fact]
+  public void FlowLabelDefaultsAndUnsetOffset() {
+    Load(Pair + "<flow from='p' to='q' label='go' /></root>");
+    LinkLabel l = Flows().Single().Label;
+    Assert.Equal(3, l.Segment);
+    Assert.Equal(50f, l.SegmentPercentage);
+    string xml = Save();
+    Assert.Contains("labelsegment=\"3\"", xml);
+    Assert.DoesNotContain("labeloffset", xml);
+  }
+
+  [Fact]
+  public void ACopiedConnectorHasNoPartner() {
+    Load(Pair + "</root>");
+    RemoteConnectorNode n = Connectors()[0];
+    Assert.NotNull(n.Other);
+    RemoteConnectorNode copy = (RemoteConnectorNode)new GoCopyDictionary().CopyComplete(n);
+    Assert.Null(copy.Other);
+    copy.Label.Text = "Y";
+    Assert.Equal("X", Connectors()[1].Text);
+  }
+}
