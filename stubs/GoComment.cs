@@ -17,6 +17,7 @@ namespace Northwoods.Go {
       Add(myBackground);
       myLabel = new GoText();
       myLabel.Multiline = true;
+      myLabel.Position = new PointF(4, 4);
       Add(myLabel);
       Initializing = false;
       LayoutChildren(null);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Linq;
-using System.Text;
 using Northwoods.Go;
 using Xunit;
 using Processor;
@@ -18,14 +16,6 @@ public class ProcessorTests : IDisposable {
   FlowLink Flow(string label) { return Flows().First(f => f.Label.Text == label); }
 
   public void Dispose() { form.Dispose(); }
-
-  string Save() {
-    MemoryStream s = new MemoryStream();
-    Ui.Call(form, "SaveDocument", s);
-    return Encoding.UTF8.GetString(s.ToArray());
-  }
-
-  void Load(string xml) { Ui.Call(form, "LoadDocument", new MemoryStream(Encoding.UTF8.GetBytes(xml))); }
 
   // Everything a file keeps, with nodes named by their place in the document.
   List<string> Describe() {
@@ -72,9 +62,9 @@ public class ProcessorTests : IDisposable {
     Flow("ship").LayoutChildren(null);
     Flow("check order").RealLink.SetPoints(new[] { new PointF(120, 160), new PointF(200, 250), new PointF(120, 400) });
     List<string> before = Describe();
-    string xml = Save();
+    string xml = Ui.Save(form);
     foreach (string e in new[] { "<comment ", "<remoteconnector ", "<flow " }) Assert.Contains(e, xml);
-    Load(xml);
+    Ui.Load(form, xml);
     Assert.Equal(before, Describe());
     Assert.Equal("Stock", Connectors()[3].Text);
   }
@@ -92,18 +82,18 @@ public class ProcessorTests : IDisposable {
   // Absent segment and percentage read as 3 and 50; an unset offset is not written.
   [Fact]
   public void FlowLabelDefaultsAndUnsetOffset() {
-    Load(Pair + "<flow from='p' to='q' label='go' /></root>");
+    Ui.Load(form, Pair + "<flow from='p' to='q' label='go' /></root>");
     LinkLabel l = Flows().Single().Label;
     Assert.Equal(3, l.Segment);
     Assert.Equal(50f, l.SegmentPercentage);
-    string xml = Save();
+    string xml = Ui.Save(form);
     Assert.Contains("labelsegment=\"3\"", xml);
     Assert.DoesNotContain("labeloffset", xml);
   }
 
   [Fact]
   public void ACopiedConnectorHasNoPartner() {
-    Load(Pair + "</root>");
+    Ui.Load(form, Pair + "</root>");
     RemoteConnectorNode n = Connectors()[0];
     Assert.NotNull(n.Other);
     RemoteConnectorNode copy = (RemoteConnectorNode)new GoCopyDictionary().CopyComplete(n);

@@ -56,4 +56,13 @@ static class Ui {
   }
 
   public static void Key(Control c, Keys k) { Call(c, "OnKeyDown", new KeyEventArgs(k)); }
+
+  // A form's file commands, through its own SaveDocument(Stream) and LoadDocument(Stream).
+  public static string Save(Form f) {
+    System.IO.MemoryStream s = new System.IO.MemoryStream();
+    Call(f, "SaveDocument", s);
+    return System.Text.Encoding.UTF8.GetString(s.ToArray());
+  }
+
+  public static void Load(Form f, string text) { Call(f, "LoadDocument", new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(text))); }
 }

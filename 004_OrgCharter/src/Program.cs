@@ -1,0 +1,13 @@
+using System;
+using System.Windows.Forms;
+
+namespace OrgCharter
+{
+  static class Program {
+    [STAThread]
+    static void Main() {
+      Application.EnableVisualStyles();
+      Application.Run(new Form1());
+    }
+  }
+}
