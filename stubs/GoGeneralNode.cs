@@ -14,8 +14,17 @@ namespace Northwoods.Go {
     public GoText TopLabel { get; private set; }
     public GoText BottomLabel { get; private set; }
     public GoObject Icon { get; private set; }
+    public GoImage Image { get { return Icon as GoImage; } }
 
     public GoPort GetLeftPort(int i) { return myLeftPorts[i]; }
+    public void AddLeftPort(GoGeneralNodePort p) { AddPort(myLeftPorts, p); }
+    public void AddRightPort(GoGeneralNodePort p) { AddPort(myRightPorts, p); }
+
+    private void AddPort(List<GoPort> ports, GoPort p) {
+      ports.Add(p);
+      Add(p);
+      LayoutChildren(null);
+    }
 
     public virtual void Initialize(ResourceManager res, string iconname, string top, string bottom, int numinports, int numoutports) {
       GoImage img = new GoImage();
