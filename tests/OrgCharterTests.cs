@@ -43,7 +43,7 @@ public class OrgCharterTests : IDisposable {
       Links().Select(l => Name(l.FromPort) + ">" + Name(l.ToPort)));
     Assert.True(Links().All(l => l.ToArrow));
     GoComment c = Doc.OfType<GoComment>().Single();
-    Assert.Equal("Northwind Trading: who reports to whom", c.Text);
+    Assert.Equal("Acme Trading: who reports to whom", c.Text);
     Assert.Equal(new PointF(20, 20), c.Location);
     Assert.Equal("Engineering", Dept.Text);
     Assert.Equal(3, Dept.OfType<GoTextNode>().Count());
@@ -56,7 +56,7 @@ public class OrgCharterTests : IDisposable {
     Assert.Equal("graphml", x.DocumentElement.Name);
     XmlElement g = (XmlElement)x.DocumentElement.SelectSingleNode("graph");
     Assert.Single(x.DocumentElement.ChildNodes);
-    Assert.Equal("Northwind Trading: who reports to whom", g["desc"].InnerText);
+    Assert.Equal("Acme Trading: who reports to whom", g["desc"].InnerText);
     List<string> kinds = g.ChildNodes.OfType<XmlElement>().Select(e => e.Name).Where(n => n == "node" || n == "edge").ToList();
     Assert.Equal(Enumerable.Repeat("node", 6).Concat(Enumerable.Repeat("edge", 5)), kinds);
     Assert.Equal(2, g.SelectNodes(".//node/graph/edge").Count);
