@@ -74,13 +74,6 @@ namespace Northwoods.Go {
       return l;
     }
 
-    public GoLayer CreateNewLayerAfter(GoLayer dest) {
-      GoLayer l = NewLayer();
-      int i = myLayers.IndexOf(dest);
-      myLayers.Insert(i < 0 ? myLayers.Count : i + 1, l);
-      return l;
-    }
-
     public IEnumerator<GoLayer> GetEnumerator() { return ((IEnumerable<GoLayer>)myLayers.ToArray()).GetEnumerator(); }
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
   }

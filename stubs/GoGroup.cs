@@ -211,7 +211,6 @@ namespace Northwoods.Go {
 
     public Orientation Orientation { get; set; } = Orientation.Vertical;
     public int Alignment { get; set; } = Middle;
-    public float Spacing { get; set; }
     public Pen LinePen { get; set; }
     public Pen BorderPen { get; set; }
     public Color BorderPenColor { set { BorderPen = new Pen(value); } }
@@ -255,8 +254,8 @@ namespace Northwoods.Go {
         float at = full ? end - (vert ? o.Height : o.Width) : vert ? y : x;
         o.Position = vert ? new PointF(x + (across - o.Width) * f.X, at) : new PointF(at, y + (across - o.Height) * f.Y);
         if (!o.Visible) continue;
-        if (vert) y += o.Height + Spacing;
-        else x += o.Width + Spacing;
+        if (vert) y += o.Height;
+        else x += o.Width;
       }
     }
 

@@ -6,7 +6,6 @@ using System.Drawing;
 namespace Northwoods.Go {
   [Serializable]
   public class GoMultiTextNode : GoNode {
-    private List<GoObject> myLeftPorts = new List<GoObject>();
     private List<GoObject> myRightPorts = new List<GoObject>();
 
     public GoMultiTextNode() {
@@ -45,7 +44,6 @@ namespace Northwoods.Go {
     public virtual void InsertItem(int i, GoObject item, GoObject leftport, GoObject rightport) {
       if (i < ItemCount) ListGroup.InsertBefore(ListGroup[i], item);
       else ListGroup.Add(item);
-      myLeftPorts.Insert(i, leftport);
       myRightPorts.Insert(i, rightport);
       Add(leftport);
       Add(rightport);

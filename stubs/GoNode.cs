@@ -68,7 +68,6 @@ namespace Northwoods.Go {
     public GoObject GoObject { get { return this; } }
     public IGoNode Node { get { return ParentNode; } }
     public IEnumerable<IGoLink> Links { get { return myLinks.ToArray(); } }
-    public int LinksCount { get { return myLinks.Count; } }
 
     public virtual PointF GetLinkPoint(int spot, PointF other) {
       GoObject po = PortObject ?? this;
@@ -218,6 +217,11 @@ namespace Northwoods.Go {
       field = p;
       if (p != null && !p.myLinks.Contains(AbstractLink ?? this)) p.myLinks.Add(AbstractLink ?? this);
       CalculateStroke();
+    }
+
+    protected override void OnBoundsChanged(RectangleF old) {
+      if (myFrom != null && myTo != null) CalculateStroke();
+      else base.OnBoundsChanged(old);
     }
 
     public virtual void CalculateStroke() {

@@ -34,14 +34,6 @@ namespace Northwoods.Go {
       return r;
     }
 
-    protected override void OnBoundsChanged(RectangleF old) {
-      base.OnBoundsChanged(old);
-      foreach (GoObject o in this) {
-        GoLink l = o as GoLink;
-        if (l != null) l.CalculateStroke();
-      }
-    }
-
     public override void Paint(Graphics g, GoView view) {
       RectangleF r = Bounds;
       using (Brush b = new SolidBrush(Color.FromArgb(235, 240, 250))) g.FillRectangle(b, r);

@@ -15,7 +15,6 @@ namespace Northwoods.Go {
     public MouseEventArgs MouseEventArgs { get; set; }
     public Keys Modifiers { get; set; }
     public bool Control { get { return (Modifiers & Keys.Control) != 0; } }
-    public bool Shift { get { return (Modifiers & Keys.Shift) != 0; } }
   }
 
   public class GoObjectEventArgs : GoInputEventArgs {
@@ -39,7 +38,6 @@ namespace Northwoods.Go {
   public partial class GoSelection : GoCollection {
     public GoSelection(GoView view) { View = view; }
     public GoView View { get; }
-    public GoObject Primary { get { return First; } }
 
     public override void Add(GoObject obj) {
       if (obj == null || Contains(obj)) return;
@@ -83,7 +81,6 @@ namespace Northwoods.Go {
     public virtual bool CanStart() { return false; }
     public virtual void Start() { }
     public virtual void Stop() { }
-    public virtual void DoMouseDown() { }
     public virtual void DoMouseMove() { }
     public virtual void DoMouseUp() { StopTool(); }
 
@@ -224,7 +221,6 @@ namespace Northwoods.Go {
 
     public event PropertyChangedEventHandler PropertyChanged;
     public event GoObjectEventHandler ObjectSingleClicked;
-    public event GoObjectEventHandler ObjectDoubleClicked;
     public event GoObjectEnterLeaveEventHandler ObjectEnterLeave;
 
     public bool AllowCopy { get; set; } = true;
@@ -234,11 +230,9 @@ namespace Northwoods.Go {
     public bool AllowInsert { get; set; } = true;
     public bool AllowLink { get; set; } = true;
     public bool AllowMove { get; set; } = true;
-    public bool AllowSelect { get; set; } = true;
     public float ArrowMoveLarge { get; set; } = 10;
     public float ArrowMoveSmall { get; set; } = 1;
     public GoViewScrollBarVisibility ShowHorizontalScrollBar { get; set; }
-    public GoViewScrollBarVisibility ShowVerticalScrollBar { get; set; }
 
     public GoLayerCollection Layers { get; }
     public GoSelection Selection { get; }
@@ -306,14 +300,12 @@ namespace Northwoods.Go {
     private void UpdateScrollBars() {
       if (myDocument == null) return;
       RectangleF doc = RectangleF.Union(Document.Bounds, new RectangleF(myDocPosition, new SizeF(1, 1)));
-      Size ds = DisplaySize;
-      bool v = ShowVerticalScrollBar == GoViewScrollBarVisibility.Always
-        || ShowVerticalScrollBar == GoViewScrollBarVisibility.IfNeeded && (doc.Bottom > myDocPosition.Y + ClientSize.Height || doc.Top < myDocPosition.Y);
+      bool v = doc.Bottom > myDocPosition.Y + ClientSize.Height || doc.Top < myDocPosition.Y;
       bool h = ShowHorizontalScrollBar == GoViewScrollBarVisibility.Always
         || ShowHorizontalScrollBar == GoViewScrollBarVisibility.IfNeeded && (doc.Right > myDocPosition.X + ClientSize.Width || doc.Left < myDocPosition.X);
       myVBar.Visible = v;
       myHBar.Visible = h;
-      ds = DisplaySize;
+      Size ds = DisplaySize;
       SetBar(myVBar, doc.Top, doc.Bottom, ds.Height, myDocPosition.Y);
       SetBar(myHBar, doc.Left, doc.Right, ds.Width, myDocPosition.X);
     }
@@ -389,12 +381,12 @@ namespace Northwoods.Go {
       Focus();
       FirstInput = LastInput = MakeInput(e);
       myMoved = false;
-      if (Tool != null) { Tool.LastInput = LastInput; Tool.DoMouseDown(); return; }
+      if (Tool != null) { Tool.LastInput = LastInput; return; }
       foreach (GoTool t in MouseDownTools) {
         t.FirstInput = t.LastInput = FirstInput;
-        if (t.CanStart()) { Tool = t; t.DoMouseDown(); return; }
+        if (t.CanStart()) { Tool = t; return; }
       }
-      GoObject sel = AllowSelect ? PickSelectable(FirstInput.DocPoint) : null;
+      GoObject sel = PickSelectable(FirstInput.DocPoint);
       if (sel == null) { Selection.Clear(); return; }
       if (FirstInput.Control) {
         if (Selection.Contains(sel)) Selection.Remove(sel); else Selection.Add(sel);
@@ -416,7 +408,7 @@ namespace Northwoods.Go {
       if (Tool == null && myMoved && FirstInput != null && d != null && d.CurrentObject != null && d.CanStart()) Tool = d;
       if (Tool != null) {
         Tool.LastInput = LastInput;
-        if (myMoved || !(Tool is GoToolDragging)) Tool.DoMouseMove();
+        Tool.DoMouseMove();
         return;
       }
       GoObject o = PickObject(LastInput.DocPoint, false);
@@ -442,10 +434,8 @@ namespace Northwoods.Go {
 
     protected override void OnMouseDoubleClick(MouseEventArgs e) {
       base.OnMouseDoubleClick(e);
-      GoInputEventArgs input = MakeInput(e);
-      GoObject o = PickObject(input.DocPoint, false);
-      if (o is GoText) StartEditing((GoText)o);
-      if (o != null && ObjectDoubleClicked != null) ObjectDoubleClicked(this, new GoObjectEventArgs(o, input));
+      GoText t = PickObject(ConvertViewToDoc(e.Location), false) as GoText;
+      if (t != null) StartEditing(t);
     }
 
     protected override bool IsInputKey(Keys keyData) { return true; }

@@ -146,7 +146,6 @@ namespace Northwoods.Go.Xml {
         ClearShared();
         w.WriteStartDocument();
         w.WriteStartElement(RootElementName);
-        GenerateRootAttributes();
         IEnumerable objs = Objects ?? (RootObject as IEnumerable) ?? new object[0];
         foreach (object o in objs) DefineObject(o);
         foreach (object o in objs) GenerateObject(o);
@@ -155,8 +154,6 @@ namespace Northwoods.Go.Xml {
         XmlWriter = null;
       }
     }
-
-    public virtual void GenerateRootAttributes() { }
 
     public void DefineObject(object obj) {
       if (obj == null) return;
