@@ -119,14 +119,17 @@ namespace Northwoods.Go {
 
     protected virtual void OnChildBoundsChanged(GoObject child, RectangleF old) {
       if (myRepositioning) return;
-      if (!Initializing && (Document == null || !Document.IsUndoing)) {
+      if (!Initializing) {
         myRepositioning = true;
         try { LayoutChildren(child); } finally { myRepositioning = false; }
       }
       UpdateBounds();
     }
 
-    internal void ChildBoundsChanged(GoObject child, RectangleF old) { if (!myRepositioning) OnChildBoundsChanged(child, old); }
+    // Undo and redo restore each part from its own record, so a group does not react to them again.
+    internal void ChildBoundsChanged(GoObject child, RectangleF old) {
+      if (!myRepositioning && (Document == null || !Document.IsUndoing)) OnChildBoundsChanged(child, old);
+    }
 
     protected override RectangleF ComputeBounds() { return UnionBounds(myChildren, Bounds); }
 

@@ -442,8 +442,10 @@ namespace Northwoods.Go {
 
     protected override void OnKeyDown(KeyEventArgs e) {
       base.OnKeyDown(e);
-      if (e.Control && e.KeyCode == Keys.Z) Document.Undo();
-      else if (e.Control && e.KeyCode == Keys.Y) Document.Redo();
+      if (e.Control && (e.KeyCode == Keys.Z || e.KeyCode == Keys.Y)) {
+        if (e.KeyCode == Keys.Z) Document.Undo(); else Document.Redo();
+        foreach (GoObject o in Selection) { o.OnSelectionChanged(Selection, false); o.OnSelectionChanged(Selection, true); }
+      }
       else if (e.Control && e.KeyCode == Keys.C && AllowCopy) myClipboard = Selection.CopyArray();
       else if (e.Control && e.KeyCode == Keys.V && AllowInsert) PasteCopies();
     }

@@ -49,14 +49,18 @@ public class PipesTests : IDisposable {
       StickyNode n = Add(k);
       Assert.Equal(ends[k], n.Ports.Count);
       Assert.Equal(k == Horizontal || k == Vertical, n.Resizable);
-      RectangleF r = n.Icon.Bounds;
-      Assert.Equal(new PointF(25 + 125 * (k % 6), 25 + 125 * (k / 6)), r.Location);
-      foreach (StickyPort p in n.Ports) {
-        PointF f = GoObject.SpotFraction(p.FromSpot), c = p.Center;
-        // Each end lies on the side its spot names and faces out of it.
-        Assert.True(f.X == 0.5f ? c.Y == r.Y + r.Height * f.Y && c.X > r.X && c.X < r.Right : c.X == r.X + r.Width * f.X && c.Y > r.Y && c.Y < r.Bottom);
-        Assert.Equal(GoPortStyle.Times, p.Style);
-      }
+      Assert.Equal(new PointF(25 + 125 * (k % 6), 25 + 125 * (k / 6)), n.Icon.Position);
+      EndsOnIcon(n);
+      Assert.All(n.Ports.OfType<StickyPort>(), p => Assert.Equal(GoPortStyle.Times, p.Style));
+    }
+  }
+
+  // Each end lies on the side its spot names and faces out of it.
+  static void EndsOnIcon(StickyNode n) {
+    RectangleF r = n.Icon.Bounds;
+    foreach (StickyPort p in n.Ports) {
+      PointF f = GoObject.SpotFraction(p.FromSpot), c = p.Center;
+      Assert.True(f.X == 0.5f ? c.Y == r.Y + r.Height * f.Y && c.X > r.X && c.X < r.Right : c.X == r.X + r.Width * f.X && c.Y > r.Y && c.Y < r.Bottom);
     }
   }
 
@@ -155,16 +159,31 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P9_UndoAndRedoAMoveAndItsJoin() {
-    StickyNode cross = Add(Cross), pipe = Add(Horizontal);
+  public void P9_UndoAndRedoMovesJoinsResizeAndTurnKeepEndsOnTheirPieces() {
+    StickyNode cross = Add(Cross), pipe = Add(Horizontal), t = Add(0);
     Stick();
+    StickyPort a = End(cross, GoObject.MiddleRight), b = End(pipe, GoObject.MiddleLeft);
+    Ui.Drag(view, new PointF(60, 60), new PointF(60, 260));
+    Assert.Null(a.ConnectedTo);
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(new PointF(25, 25), cross.Icon.Position);
+    Assert.True(Joined(a, b));
     Ui.Key(view, Keys.Control | Keys.Z);
     Assert.Equal(new PointF(150, 25), pipe.Icon.Position);
-    StickyPort a = End(cross, GoObject.MiddleRight), b = End(pipe, GoObject.MiddleLeft);
     Assert.True(a.ConnectedTo == null && b.ConnectedTo == null && b.Style == GoPortStyle.Times);
     Ui.Key(view, Keys.Control | Keys.Y);
     Assert.Equal(new PointF(100, 50), pipe.Icon.Position);
     Assert.True(Joined(a, b));
+    Ui.Click(view, new PointF(150, 62));
+    Ui.Drag(view, new PointF(200, 62.5f), new PointF(260, 70));
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(new RectangleF(100, 50, 100, 25), pipe.Icon.Bounds);
+    Assert.Equal(new PointF(200, 62.5f), Assert.Single(view.Layers.Default.OfType<GoHandle>()).Center);
+    Ui.Click(view, new PointF(310, 50));
+    Button("Turn right").PerformClick();
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(new[] { new PointF(312.5f, 25), new PointF(275, 62.5f), new PointF(350, 62.5f) }, t.Ports.Select(p => ((GoPort)p).Center));
+    foreach (StickyNode n in new[] { cross, pipe, t }) EndsOnIcon(n);
   }
 
   [Fact]
