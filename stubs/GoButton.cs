@@ -82,9 +82,13 @@ namespace Northwoods.Go {
   public partial class GoToolAction {
     [NonSerialized] private Timer myRepeat;
 
+    // An auto-repeating button acts when pressed and then repeats while held; anything else acts on release.
+    private bool Repeats {
+      get { GoButton b = myObject as GoButton; return b != null && b.AutoRepeating; }
+    }
+
     private void StartRepeating() {
-      GoButton b = myObject as GoButton;
-      if (b == null || !b.AutoRepeating) return;
+      if (!Repeats) return;
       myRepeat = new Timer();
       myRepeat.Interval = 400;
       myRepeat.Tick += (s, e) => {

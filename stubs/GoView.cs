@@ -172,6 +172,7 @@ namespace Northwoods.Go {
     public override void Start() {
       myObject.ActionActivated = true;
       myObject.OnActionActivated(View, FirstInput);
+      if (Repeats) myObject.OnAction(View, FirstInput);
       StartRepeating();
     }
 
@@ -182,8 +183,9 @@ namespace Northwoods.Go {
 
     public override void DoMouseUp() {
       IGoActionObject a = myObject;
+      bool acts = !Repeats;
       StopTool();
-      if (a != null && a.ActionActivated) a.OnAction(View, LastInput);
+      if (a != null && a.ActionActivated && acts) a.OnAction(View, LastInput);
       if (a != null) a.ActionActivated = false;
     }
 

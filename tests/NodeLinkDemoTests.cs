@@ -37,7 +37,7 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
-  public void N2_ButtonsAndThumbScrollOneUndoableStepEach() {
+  public void N2_ButtonsAndThumbScrollOneUndoableStepEachAndTheTrackPages() {
     GoScrollBar sb = rec.ScrollBar;
     float y = LinkFrom(1).GetPoint(0).Y;
     Ui.Click(view, sb.DownButton.Center);
@@ -55,6 +55,20 @@ public class NodeLinkDemoTests : IDisposable {
     Ui.Move(view, new PointF(t.X, t.Y + 10));
     Ui.Up(view, new PointF(t.X, t.Y + 10));
     Assert.Equal(1, rec.ListGroup.TopIndex);
+    // the next drag, pressed 10 above where that one ended, measures from its own press
+    Ui.Down(view, t);
+    Ui.Move(view, new PointF(t.X, t.Y + 1));
+    Assert.Equal(1, rec.ListGroup.TopIndex);
+    Ui.Move(view, new PointF(t.X, t.Y + 7));
+    Ui.Up(view, new PointF(t.X, t.Y + 7));
+    Assert.Equal(2, rec.ListGroup.TopIndex);
+
+    // the track pages by three below the thumb and back above it
+    GoObject bg = sb.ScrollbarBackground;
+    Ui.Click(view, new PointF(bg.Center.X, (sb.Thumb.Bottom + bg.Bottom) / 2));
+    Assert.Equal(5, rec.ListGroup.TopIndex);
+    Ui.Click(view, new PointF(bg.Center.X, (bg.Top + sb.Thumb.Top) / 2));
+    Assert.Equal(2, rec.ListGroup.TopIndex);
 
     // held down, the button repeats
     Ui.Down(view, sb.DownButton.Center);

@@ -570,6 +570,18 @@ namespace Node_Link_Demo
       }
       return rect;
     }
+
+    public override void OnAction(GoView view, GoInputEventArgs e)
+    {
+      ScrollThumb thumb = ((GoScrollBar)this.Parent).Thumb;
+      IGoScrollable sc = thumb.FindScrollable();
+      if (sc != null && e.DocPoint.Y < thumb.Top)
+        sc.ScrollUp(true);
+      else if (sc != null)
+        sc.ScrollDown(true);
+
+      base.OnAction(view, e);
+    }
   }
 
   // The thumb for the scroll bar.
