@@ -9,9 +9,10 @@ using Xunit;
 using GoDiagramEvaluation;
 
 // Jobs E1-E5. form1.cs's default root C:\godiagram\ resolves, under MONO_IOMAP=all, to
-// C:/godiagram/ below the working folder, so each test lays out that tree first.
+// C:/godiagram/ below the working folder, so each test lays out that tree first and removes it after.
 public class ExplorerTests : IDisposable {
   const string Root = "C:/godiagram/";
+  readonly string programFiles = Environment.GetEnvironmentVariable("ProgramFiles");
   readonly Form1 form;
   readonly GoView view;
 
@@ -30,7 +31,13 @@ public class ExplorerTests : IDisposable {
     view = Ui.Field<GoView>(form, "goView1");
   }
 
-  public void Dispose() { form.Dispose(); }
+  public void Dispose() {
+    form.Dispose();
+    Environment.SetEnvironmentVariable("ProgramFiles", programFiles);
+    Environment.SetEnvironmentVariable("XDG_OPEN_LOG", null);
+    Directory.Delete(Root, true);
+    Directory.Delete("C:");
+  }
 
   List<ActionNode> Icons() { return view.Document.Layers.Default.OfType<ActionNode>().ToList(); }
   List<string> Labels() { return Icons().Select(n => n.Label.Text).ToList(); }
@@ -81,8 +88,7 @@ public class ExplorerTests : IDisposable {
   // Mono runs a sample .exe itself; the sample here is a tiny program that leaves a mark.
   [Fact]
   public void E4_ClickRunsTheSample() {
-    string mark = Path.GetFullPath("started.txt");
-    File.Delete(mark);
+    string mark = Path.GetFullPath(Root + "started.txt");
     var cp = new Microsoft.CSharp.CSharpCodeProvider();
     var opts = new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = Root + "Samples/Hello.exe" };
     var res = cp.CompileAssemblyFromSource(opts, "class P { static void Main() { System.IO.File.WriteAllText(@\"" + mark + "\", \"x\"); } }");
@@ -92,6 +98,19 @@ public class ExplorerTests : IDisposable {
     Ui.Click(view, hello.Icon.Center);
     for (int i = 0; i < 100 && !File.Exists(mark); i++) Thread.Sleep(100);
     Assert.True(File.Exists(mark));
+  }
+
+  // A document and a link go to the desktop's opener, the stand-in in stubs/ that logs them.
+  [Fact]
+  public void E4_ClickHandsDocumentsAndLinksToTheOpener() {
+    string log = Path.GetFullPath(Root + "opened.txt");
+    Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+    Ui.Click(view, Icons().First(n => n.Label.Text == "guide.pdf").Icon.Center);
+    Ui.Click(view, Icons().First(n => n.Label.Text == "API Reference").Icon.Center);
+    Assert.False(view.UseWaitCursor);
+    for (int i = 0; i < 100 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); i++) Thread.Sleep(100);
+    Assert.Equal(new[] { Path.GetFullPath(Root + "docs/guide.pdf"), "http://www.diagramvendor.example/documentation.html" },
+      File.ReadAllLines(log).OrderBy(l => l));
   }
 
   [Fact]

@@ -146,9 +146,14 @@ namespace GoDiagramEvaluation {
         ActionNode ansc = e.GoObject.ParentNode as ActionNode;
         if (ansc.Action == "open") {
           // Process.Start hands paths and URLs to the shell, which opens them with their
-          // associated program. The wait cursor covers that call.
+          // associated program; where it can't (Mono), the desktop's opener gets them. The wait
+          // cursor covers that call.
           goView1.UseWaitCursor = true;
-          Process.Start(ansc.Fullpath);
+          try {
+            Process.Start(ansc.Fullpath);
+          } catch (Win32Exception) {
+            Process.Start("xdg-open", "\"" + ansc.Fullpath + "\"");
+          }
           goView1.UseWaitCursor = false;
         }
       } else if (e.GoObject.Parent is MenuItem) {
