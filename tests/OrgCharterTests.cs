@@ -27,7 +27,8 @@ public class OrgCharterTests : IDisposable {
     var d = new List<string> { c.Text + " " + c.Location, Dept.Text + " " + Dept.Bounds };
     d.AddRange(People().Select(n => n.Text + " " + n.Location + " " + n.Background.GetType().Name + " "
       + ((GoShape)n.Background).BrushColor + " " + n.Label.Bold + " " + (n.Parent == Dept)));
-    d.AddRange(Links().Select(l => Name(l.FromPort) + ">" + Name(l.ToPort) + " " + l.ToArrow + " " + l.PenColor));
+    d.AddRange(Links().Select(l => Name(l.FromPort) + ">" + Name(l.ToPort) + " " + l.ToArrow + " " + l.PenColor
+      + " " + l.GetPoint(0) + " " + l.GetPoint(l.PointsCount - 1)));
     return d;
   }
 
@@ -62,14 +63,20 @@ public class OrgCharterTests : IDisposable {
     Assert.Equal(2, g.SelectNodes(".//node/graph/edge").Count);
   }
 
+  // The shipped chart with one more person whose link leaves from a named <port> of hers.
   [Fact]
   public void O3_SavedChartOpensTheSame() {
+    string ship = new StreamReader(typeof(Form1).Assembly.GetManifestResourceStream("OrgCharter.orgchart.graphml")).ReadToEnd();
+    Ui.Load(form, ship.Replace("</desc>", "</desc><node id='ivy'><data key='text'>Ivy Moss\nAssistant</data>"
+      + "<data key='location'>160 80</data><port name='down' /></node><edge source='ivy' sourceport='down' target='ceo' />"));
     Person("Dan").Location = new PointF(60, 420);
     Person("Eva").Text = "Eva Holm\nShipping";
     Person("Gus").Label.Bold = true;
     List<string> before = Describe();
     Ui.Load(form, Ui.Save(form));
     Assert.Equal(before, Describe());
+    Assert.Equal(new PointF(160, 80), Person("Ivy").Location);
+    Assert.Equal(Person("Ivy").Bounds.Right, Links().Single(l => Name(l.FromPort) == "Ivy").GetPoint(0).X, 3);
   }
 
   const string Later = "<graphml><graph edgedefault='undirected'>"

@@ -58,8 +58,13 @@ namespace OrgCharter
       OpenFileDialog dlg = new OpenFileDialog();
       dlg.Filter = "GraphML files (*.graphml)|*.graphml|All files (*.*)|*.*";
       if (dlg.ShowDialog(this) == DialogResult.OK) {
-        using (Stream s = dlg.OpenFile()) {
-          LoadDocument(s);
+        try {
+          using (Stream s = dlg.OpenFile()) {
+            LoadDocument(s);
+          }
+        }
+        catch (Exception ex) {
+          MessageBox.Show(ex.Message);
         }
       }
     }

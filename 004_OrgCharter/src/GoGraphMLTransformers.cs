@@ -525,14 +525,13 @@ namespace OrgCharter
         // For nodes other than GoGeneralNodes just create an invisible port that is
         // the full size of the node to be used as a link attachment point.
         gp = new GoPort();
-        // The port is 1x1, and NoSpot makes links attach to the edge of the node, since PortObject
-        // is the node itself.
-        gp.Size = new SizeF(1, 1);
+        // NoSpot makes links attach to the edge of the node, since PortObject is the node itself.
         gp.FromSpot = GoObject.NoSpot;
         gp.ToSpot = GoObject.NoSpot;
         gp.Brush = null;
         gp.PortObject = n;
         if (n != null) {
+          gp.Bounds = n.Bounds;
           n.Add(gp);
         }
       }

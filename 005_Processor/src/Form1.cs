@@ -64,8 +64,13 @@ namespace Processor {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Flow diagrams (*.xml)|*.xml|All files (*.*)|*.*";
             if (dlg.ShowDialog(this) == DialogResult.OK) {
-                using (Stream s = dlg.OpenFile()) {
-                    LoadDocument(s);
+                try {
+                    using (Stream s = dlg.OpenFile()) {
+                        LoadDocument(s);
+                    }
+                }
+                catch (Exception ex) {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
