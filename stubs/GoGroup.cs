@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Northwoods.Go {
@@ -195,11 +196,29 @@ namespace Northwoods.Go {
 
     protected virtual void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
       foreach (GoObject c in myChildren) {
-        GoObject cc = env.CopyComplete(c);
+        GoObject cc = env[c] ?? c.CopyObject(env);
         newgroup.myChildren.Add(cc);
         cc.myParent = newgroup;
         string name = FindName(c);
         if (name != null) newgroup.AddChildName(name, cc);
+      }
+      CopyFields(newgroup, env);
+    }
+
+    // The fields that the stand-in's own classes declare on the copy point at the copies of the
+    // parts they held, and its lists and arrays of parts are its own.
+    private void CopyFields(GoGroup copy, GoCopyDictionary env) {
+      for (Type t = GetType(); t != typeof(GoGroup); t = t.BaseType) {
+        if (t.Assembly != typeof(GoGroup).Assembly) continue;
+        foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+          object v = f.GetValue(this);
+          IList list = v as IList;
+          if (v is GoObject) f.SetValue(copy, env[(GoObject)v] ?? v);
+          if (list == null) continue;
+          list = v is Array ? (IList)((Array)v).Clone() : (IList)Activator.CreateInstance(v.GetType(), v);
+          for (int i = 0; i < list.Count; i++) list[i] = env[list[i] as GoObject] ?? list[i];
+          f.SetValue(copy, list);
+        }
       }
     }
   }

@@ -234,8 +234,10 @@ namespace Northwoods.Go {
     public override GoObject CopyObject(GoCopyDictionary env) {
       GoLink copy = (GoLink)base.CopyObject(env);
       copy.myFrom = copy.myTo = null;
+      if (AbstractLink != null) copy.AbstractLink = env[AbstractLink.GoObject] as IGoLink ?? AbstractLink;
       if (myFrom != null) copy.FromPort = env[myFrom] as GoPort ?? myFrom;
       if (myTo != null) copy.ToPort = env[myTo] as GoPort ?? myTo;
+      copy.SetPoints(CopyPointsArray());
       return copy;
     }
   }
@@ -355,14 +357,6 @@ namespace Northwoods.Go {
       if (myPort != null) myPort.Bounds = myIcon.Bounds;
       if (myLabel != null && !(DraggableLabel && childchanged == myLabel)) myLabel.SetSpotLocation(MiddleTop, myIcon, MiddleBottom);
     }
-
-    public override GoObject CopyObject(GoCopyDictionary env) {
-      GoIconicNode copy = (GoIconicNode)base.CopyObject(env);
-      copy.myIcon = env[myIcon];
-      copy.myLabel = env[myLabel] as GoText;
-      copy.myPort = env[myPort] as GoPort;
-      return copy;
-    }
   }
 }
 
@@ -450,14 +444,6 @@ namespace Northwoods.Go {
         if (SpotFraction(s) == new PointF(fx, fy)) return s;
       }
       return Middle;
-    }
-
-    public override GoObject CopyObject(GoCopyDictionary env) {
-      GoBasicNode copy = (GoBasicNode)base.CopyObject(env);
-      copy.myShape = env[myShape] as GoShape;
-      copy.myLabel = env[myLabel] as GoText;
-      copy.myPort = env[myPort] as GoPort;
-      return copy;
     }
   }
 }

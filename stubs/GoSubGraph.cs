@@ -40,12 +40,6 @@ namespace Northwoods.Go {
       g.DrawRectangle(Pens.SteelBlue, r.X, r.Y, r.Width, r.Height);
       base.Paint(g, view);
     }
-
-    public override GoObject CopyObject(GoCopyDictionary env) {
-      GoSubGraph copy = (GoSubGraph)base.CopyObject(env);
-      copy.myLabel = (GoText)env[myLabel];
-      return copy;
-    }
   }
 
   public partial class GoDocument {

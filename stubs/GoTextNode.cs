@@ -57,13 +57,5 @@ namespace Northwoods.Go {
       myPort.Bounds = myBackground.Bounds;
       Initializing = false;
     }
-
-    public override GoObject CopyObject(GoCopyDictionary env) {
-      GoTextNode copy = (GoTextNode)base.CopyObject(env);
-      copy.myBackground = env[myBackground];
-      copy.myLabel = (GoText)env[myLabel];
-      copy.myPort = (GoPort)env[myPort];
-      return copy;
-    }
   }
 }

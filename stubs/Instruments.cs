@@ -285,6 +285,12 @@ namespace Northwoods.Go.Instruments {
     public void OnActionActivated(GoView view, GoInputEventArgs e) { }
     public void OnActionAdjusted(GoView view, GoInputEventArgs e) { OnAction(view, e); }
     public void OnAction(GoView view, GoInputEventArgs e) { Value = Scale.GetValueForPoint(e.DocPoint); }
+
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      Indicator copy = (Indicator)base.CopyObject(env);
+      copy.Scale = env[Scale] as GraduatedScale ?? Scale;
+      return copy;
+    }
   }
 
   [Serializable]
@@ -359,6 +365,10 @@ namespace Northwoods.Go.Instruments {
     public float Length { get; set; }
     public PointF PivotPoint { get; set; }
     public bool ConstantLength { get; set; }
+
+    protected override void OnBoundsChanged(RectangleF old) {
+      PivotPoint = new PointF(PivotPoint.X + Bounds.X - old.X, PivotPoint.Y + Bounds.Y - old.Y);
+    }
 
     public override GraphicsPath MakePath() {
       PointF c = PivotPoint, p = ValuePoint;

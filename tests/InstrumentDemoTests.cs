@@ -118,6 +118,29 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
+  public void I8_PastedThermometerAndClockHaveTheirOwnParts() {
+    Thermometer th = Find<Thermometer>();
+    Clock c = Find<Clock>();
+    double celsius = th.Celsius;
+    string time = c.Label.Text;
+    GoObject[] copies = Ui.Paste(view, th, c);
+    Thermometer th2 = (Thermometer)copies[0];
+    Clock c2 = (Clock)copies[1];
+    view.MoveSelection(view.Selection, new SizeF(0, 300), false);
+    Assert.All(new GoObject[] { th2.Background, th2.Scale, th2.FahrenheitScale, th2.ScaleLabel, th2.Indicator, th2.Label },
+      p => Assert.Same(th2, p.Parent));
+    Assert.All(new GoObject[] { c2.Background, c2.Scale, c2.Label, c2.SecondHand, c2.MinuteHand, c2.HourHand }, p => Assert.Same(c2, p.Parent));
+    Assert.Same(th2.Scale, th2.Indicator.Scale);
+    Assert.Equal(c2.Scale.Center, c2.SecondHand.PivotPoint);
+    DragValue(view, th2, th2.Celsius, 80);
+    Assert.Equal(80, th2.Celsius, 1);
+    Assert.Equal(celsius, th.Celsius);
+    c2.SetTime(3, 0, 0);
+    Assert.Equal("3:00:00am", c2.Label.Text);
+    Assert.Equal(time, c.Label.Text);
+  }
+
+  [Fact]
   public void ClockHandsWrapAndTheDigitalTimeReads12AmPm() {
     Clock c = new Clock();
     c.SecondHand.Value = 60;

@@ -98,6 +98,29 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
+  public void N5_PastedSequencedNodeAndRecordHaveTheirOwnPortsLabelsAndItems() {
+    SequencedNode s = view.Document.OfType<SequencedNode>().First();
+    PointF top = s.TopPort.Center;
+    GoObject[] copies = Ui.Paste(view, s, rec);
+    SequencedNode s2 = (SequencedNode)copies[0];
+    ScrollingRecordNode r2 = (ScrollingRecordNode)copies[1];
+    view.MoveSelection(view.Selection, new SizeF(0, 400), false);
+    Assert.All(new GoObject[] { s2.TopPort, s2.BottomPort, s2.TopLabel, s2.BottomLabel, s2.Icon, s2.GetLeftPort(0) }, p => Assert.Same(s2, p.Parent));
+    Assert.Same(r2, r2.ListGroup.Parent);
+    Assert.Equal(top, s.TopPort.Center);
+    Assert.Equal(top.Y + 400, s2.TopPort.Center.Y);
+    Assert.All(Enumerable.Range(0, 12), i => Assert.Same(r2, r2.GetRightPort(i).Parent));
+    Assert.Equal(r2.ListGroup[0].Top, r2.GetRightPort(0).Top);
+    s2.TopLabel.Text = "copy";
+    Assert.Equal("Step 1", s.TopLabel.Text);
+    r2.ScrollDown(false);
+    r2.InsertString(0, "new");
+    Assert.Equal(0, rec.ListGroup.TopIndex);
+    Assert.Equal(12, rec.ItemCount);
+    Assert.Same(rec, rec.GetRightPort(0).Parent);
+  }
+
+  [Fact]
   public void DoScrollStopsAtTheFirstItemAndOnceTheLastShows() {
     rec.ScrollUp(true);
     Assert.Equal(0, rec.ListGroup.TopIndex);

@@ -92,6 +92,28 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
+  public void R5_PastedPairFlowAndCommentHaveTheirOwnParts() {
+    Ui.Load(form, Pair + "<flow from='p' to='q' points='0 0 50 40 100 0' label='go' /><comment xy='0 90' text='note' /></root>");
+    List<string> before = Describe();
+    GoObject[] copies = Ui.Paste(View, View.Document.ToArray());
+    RemoteConnectorNode a = (RemoteConnectorNode)copies[0], b = (RemoteConnectorNode)copies[1];
+    FlowLink f = (FlowLink)copies[2];
+    Assert.Equal(Flows()[0].RealLink.CopyPointsArray(), f.RealLink.CopyPointsArray());
+    View.MoveSelection(View.Selection, new SizeF(0, 200), false);
+    Assert.Same(f, f.RealLink.Parent);
+    Assert.Same(f, f.Label.Parent);
+    Assert.Same(f, Assert.Single(a.Port.Links));
+    Assert.Same(b.Port, f.ToPort);
+    Assert.Same(b, a.Other);
+    a.Label.Text = "Y";
+    Assert.Equal("Y", b.Text);
+    f.Label.Text = "went";
+    ((GoComment)copies[3]).Text = "copied";
+    foreach (GoObject c in copies) c.Remove();
+    Assert.Equal(before, Describe());
+  }
+
+  [Fact]
   public void ACopiedConnectorHasNoPartner() {
     Ui.Load(form, Pair + "</root>");
     RemoteConnectorNode n = Connectors()[0];

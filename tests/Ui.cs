@@ -57,6 +57,15 @@ static class Ui {
 
   public static void Key(Control c, Keys k) { Call(c, "OnKeyDown", new KeyEventArgs(k)); }
 
+  // Selects the objects, copies and pastes them with the view's own keys, and returns the pasted copies.
+  public static GoObject[] Paste(GoView v, params GoObject[] objs) {
+    v.Selection.Clear();
+    foreach (GoObject o in objs) v.Selection.Add(o);
+    Key(v, Keys.Control | Keys.C);
+    Key(v, Keys.Control | Keys.V);
+    return v.Selection.CopyArray();
+  }
+
   // A form's file commands, through its own SaveDocument(Stream) and LoadDocument(Stream).
   public static string Save(Form f) {
     System.IO.MemoryStream s = new System.IO.MemoryStream();
