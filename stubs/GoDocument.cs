@@ -90,6 +90,7 @@ namespace Northwoods.Go {
 
     public GoLayerCollection Layers { get; }
     public RectangleF Bounds { get; set; }
+    public bool SkipsUndoManager { get; set; }
     public event EventHandler<GoChangedEventArgs> Changed;
 
     public void Add(GoObject obj) { Layers.Default.Add(obj); }
@@ -112,7 +113,7 @@ namespace Northwoods.Go {
     }
 
     internal void RaiseChanged(GoObject obj, GoChangedEventArgs e) {
-      if (myTransaction != null && !myUndoing && !obj.SkipsUndoManager) myTransaction.Add(e);
+      if (myTransaction != null && !myUndoing && !SkipsUndoManager && !obj.SkipsUndoManager) myTransaction.Add(e);
       if (e.SubHint == GoObject.ChangedBounds || e.SubHint == GoLayer.InsertedObject) {
         RectangleF b = Bounds;
         RectangleF r = e.SubHint == GoLayer.InsertedObject ? obj.Bounds : e.NewRect;

@@ -31,7 +31,9 @@ namespace Northwoods.Go {
       if (box == null) return;
       myEditor = null;
       Controls.Remove(box);
+      Document.StartTransaction();
       myEditedText.Text = box.Text;
+      Document.FinishTransaction("Text Edit");
       box.Dispose();
     }
   }

@@ -169,8 +169,10 @@ namespace Northwoods.Go {
       return false;
     }
 
+    // What acts on release is one undoable edit from press to release; a repeating button makes its own.
     public override void Start() {
       myObject.ActionActivated = true;
+      if (!Repeats) View.Document.StartTransaction();
       myObject.OnActionActivated(View, FirstInput);
       if (Repeats) myObject.OnAction(View, FirstInput);
       StartRepeating();
@@ -182,14 +184,13 @@ namespace Northwoods.Go {
     }
 
     public override void DoMouseUp() {
-      IGoActionObject a = myObject;
-      bool acts = !Repeats;
+      if (myObject.ActionActivated && !Repeats) myObject.OnAction(View, LastInput);
+      myObject.ActionActivated = false;
       StopTool();
-      if (a != null && a.ActionActivated && acts) a.OnAction(View, LastInput);
-      if (a != null) a.ActionActivated = false;
     }
 
     public override void Stop() {
+      if (!Repeats) View.Document.FinishTransaction("Action");
       StopRepeating();
       myObject = null;
     }

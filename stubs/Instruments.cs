@@ -282,6 +282,11 @@ namespace Northwoods.Go.Instruments {
       if (Scale != null) base.Paint(g, view);
     }
 
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedValue) Value = (double)e.GetValue(undo);
+      else base.ChangeValue(e, undo);
+    }
+
     public void OnActionActivated(GoView view, GoInputEventArgs e) { }
     public void OnActionAdjusted(GoView view, GoInputEventArgs e) { OnAction(view, e); }
     public void OnAction(GoView view, GoInputEventArgs e) { Value = Scale.GetValueForPoint(e.DocPoint); }

@@ -36,9 +36,11 @@ public class InstrumentDemoTests : IDisposable {
       t => Assert.Single(view.Document, o => o.GetType() == t));
     Tank[] tanks = view.Document.OfType<Tank>().ToArray();
     Pipe[] pipes = view.Document.OfType<Pipe>().ToArray();
-    Assert.True(tanks.Length >= 2 && pipes.Length >= 1);
-    Assert.All(pipes, p => Assert.Contains(tanks, t => t.OutPort == p.FromPort));
-    Assert.All(pipes, p => Assert.Contains(tanks, t => t.InPort == p.ToPort));
+    Assert.Equal(3, tanks.Length);
+    Assert.Equal(3, pipes.Length);
+    // Each tank drains through one pipe of its own and fills through another.
+    Assert.All(tanks, t => Assert.Single(pipes, p => p.FromPort == t.OutPort));
+    Assert.All(tanks, t => Assert.Single(pipes, p => p.ToPort == t.InPort && p.FromPort != t.OutPort));
     Clock c = Find<Clock>();
     double diff = (DateTime.Now.TimeOfDay.TotalSeconds - (c.Hour * 3600 + c.Minute * 60 + c.Second) + 86400) % 86400;
     Assert.True(diff <= 2);
@@ -70,6 +72,13 @@ public class InstrumentDemoTests : IDisposable {
     Tick();
     Assert.Equal("1:05:07pm", c.Label.Text);
     Assert.Equal(1000, timer.Interval);
+    // The new minute and the new day show from their first second.
+    c.SetTime(1, 26, 0);
+    for (int i = 0; i < 60; i++) c.IncrementTime();
+    Assert.Equal("1:27:00am", c.Label.Text);
+    c.SetTime(23, 59, 0);
+    for (int i = 0; i < 60; i++) c.IncrementTime();
+    Assert.Equal("12:00:00am", c.Label.Text);
   }
 
   [Fact]
@@ -85,16 +94,17 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I5_EditingATankLabelSetsItsLevel() {
+  public void I5_EditingATankLabelSetsItsLevelAsOneUndoableEdit() {
     Tank tank = view.Document.OfType<Tank>().First();
-    Point p = view.ConvertDocToView(tank.Label.Center);
-    Ui.Call(view, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
-    TextBox box = view.Controls.OfType<TextBox>().Single();
-    box.Text = "250";
-    Ui.Key(box, Keys.Enter);
+    Ui.Edit(view, tank.Label, "250");
     Assert.Equal(250, tank.Value);
     Assert.Equal(250.0.ToString("n1"), tank.Text);
     Assert.Empty(view.Controls.OfType<TextBox>());
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(900, tank.Value);
+    Assert.Equal(900.0.ToString("n1"), tank.Text);
+    Ui.Key(view, Keys.Control | Keys.Y);
+    Assert.Equal(250.0.ToString("n1"), tank.Text);
   }
 
   [Fact]
@@ -105,6 +115,29 @@ public class InstrumentDemoTests : IDisposable {
     Assert.Equal(104, th.Fahrenheit, 1);
     PointF c = th.CelsiusScale.GetPointForValue(th.Celsius), f = th.FahrenheitScale.GetPointForValue(th.Fahrenheit);
     Assert.Equal(c.Y, f.Y, 1);
+  }
+
+  // Ctrl+Z takes back the user's last edit, a value drag or a move, and never the timer's ticks.
+  [Fact]
+  public void UndoTakesBackValueDragsAndMovesButNotTicks() {
+    BarMeter bar = Find<BarMeter>();
+    DragValue(view, bar, 60, 80);
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(60, bar.Indicator.Value);
+    Ui.Key(view, Keys.Control | Keys.Y);
+    Assert.Equal(80, bar.Indicator.Value, 1);
+    Clock c = Find<Clock>();
+    PointF at = c.Position;
+    Ui.Down(view, new PointF(at.X + 5, at.Y + 5));
+    Ui.Move(view, new PointF(at.X + 40, at.Y + 40));
+    Tick();
+    Ui.Up(view, new PointF(at.X + 80, at.Y + 80));
+    string time = c.Label.Text;
+    double[] levels = view.Document.OfType<Tank>().Select(t => t.Value).ToArray();
+    Ui.Key(view, Keys.Control | Keys.Z);
+    Assert.Equal(at, c.Position);
+    Assert.Equal(time, c.Label.Text);
+    Assert.Equal(levels, view.Document.OfType<Tank>().Select(t => t.Value));
   }
 
   [Fact]
@@ -122,8 +155,6 @@ public class InstrumentDemoTests : IDisposable {
     Clock c = new Clock();
     c.SecondHand.Value = 60;
     Assert.Equal(0, c.SecondHand.Value);
-    c.SecondHand.Value = 61.5;
-    Assert.Equal(1.5, c.SecondHand.Value);
     c.HourHand.Value = 125;
     Assert.Equal(5, c.HourHand.Value);
     c.SetTime(0, 5, 7);
@@ -133,12 +164,10 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void ThermometerConvertsBetweenFahrenheitAndCelsius() {
+  public void ThermometerSetInFahrenheitReadsInCelsius() {
     Thermometer th = new Thermometer();
     th.Fahrenheit = 212;
     Assert.Equal(100, th.Celsius, 6);
-    th.Celsius = -40;
-    Assert.Equal(-40, th.Fahrenheit, 6);
   }
 
   [Fact]

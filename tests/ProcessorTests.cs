@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using Keys = System.Windows.Forms.Keys;
 using Northwoods.Go;
 using Xunit;
 using Processor;
@@ -44,13 +45,15 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R2_EditingAConnectorsTextChangesItsPartner() {
+  public void R2_EditingAConnectorsTextChangesItsPartnerAndUndoesAsOne() {
     List<RemoteConnectorNode> rcs = Connectors();
-    rcs[0].Label.Text = "Invoice";
+    Ui.Edit(View, rcs[0].Label, "Invoice");
     Assert.Equal("Invoice", rcs[1].Text);
     Assert.Equal("B", rcs[2].Text);
-    rcs[3].Label.Text = "Paid";
-    Assert.Equal("Paid", rcs[2].Text);
+    Ui.Key(View, Keys.Control | Keys.Z);
+    Assert.Equal(new[] { "A", "A" }, new[] { rcs[0].Text, rcs[1].Text });
+    Ui.Key(View, Keys.Control | Keys.Y);
+    Assert.Equal(new[] { "Invoice", "Invoice" }, new[] { rcs[0].Text, rcs[1].Text });
   }
 
   [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Northwoods.Go;
@@ -56,6 +57,15 @@ static class Ui {
   }
 
   public static void Key(Control c, Keys k) { Call(c, "OnKeyDown", new KeyEventArgs(k)); }
+
+  // An in-place edit: a double click on the text, the new text typed, then Enter.
+  public static void Edit(GoView v, GoText t, string text) {
+    Point p = v.ConvertDocToView(t.Center);
+    Call(v, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+    TextBox box = Assert.Single(v.Controls.OfType<TextBox>());
+    box.Text = text;
+    Key(box, Keys.Enter);
+  }
 
   // A form's file commands, through its own SaveDocument(Stream) and LoadDocument(Stream).
   public static string Save(Form f) {

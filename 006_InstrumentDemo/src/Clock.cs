@@ -237,14 +237,17 @@ namespace InstrumentDemo
       get { return Math.Floor(this.SecondHand.Value); }
     }
 
+    // IncrementTime's sixty adds of 1/60 can leave the minute hand just under the whole minute
+    // (1.9999999999999978), and its adds of 1/720 the hour hand just under the hour or under 120,
+    // so both are floored with a tolerance far below one second and wrapped.
     public int Minute {
-      get { return (int)Math.Floor(this.MinuteHand.Value); }
+      get { return (int)Math.Floor(this.MinuteHand.Value + 1e-6) % 60; }
     }
 
     public int Hour {
       // The hour hand counts 5 units per hour and wraps at 120, so this yields 0 to 23, e.g. 72.5
       // gives 14.
-      get { return (int)Math.Floor(this.HourHand.Value / 5); }
+      get { return (int)Math.Floor(this.HourHand.Value / 5 + 1e-6) % 24; }
     }
 
     public void SetTime(int hour, int minute, double second) {

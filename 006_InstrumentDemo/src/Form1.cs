@@ -78,9 +78,12 @@ namespace InstrumentDemo {
       goView1.Document.Add(m);
     }
 
+    // The ticks are no user's edit, so they stay out of the undo history.
     private void timer1_Tick(object sender, EventArgs e) {
+      goView1.Document.SkipsUndoManager = true;
       clock.IncrementTime();
       foreach (Tank t in tanks) t.Drain();
+      goView1.Document.SkipsUndoManager = false;
     }
 
     protected override void Dispose(bool disposing) {
