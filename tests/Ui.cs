@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Northwoods.Go;
@@ -64,6 +65,15 @@ static class Ui {
     Key(v, Keys.Control | Keys.C);
     Key(v, Keys.Control | Keys.V);
     return v.Selection.CopyArray();
+  }
+
+  // An in-place edit: a double click on the text, the new text typed, then Enter.
+  public static void Edit(GoView v, GoText t, string text) {
+    Point p = v.ConvertDocToView(t.Center);
+    Call(v, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+    TextBox box = Assert.Single(v.Controls.OfType<TextBox>());
+    box.Text = text;
+    Key(box, Keys.Enter);
   }
 
   // A form's file commands, through its own SaveDocument(Stream) and LoadDocument(Stream).
