@@ -127,6 +127,7 @@ namespace Northwoods.Go {
 
   [Serializable]
   public partial class GoStroke : GoShape {
+    public const int ChangedAllPoints = 1401;
     internal List<PointF> myPoints = new List<PointF>();
 
     public GoStroke() { Selectable = true; }
@@ -136,8 +137,17 @@ namespace Northwoods.Go {
     public PointF GetPoint(int i) { return myPoints[i]; }
     public PointF[] CopyPointsArray() { return myPoints.ToArray(); }
 
+    // The points are recorded before the bounds, so undo restores the bounds first and then the route.
     public virtual void SetPoints(PointF[] pts) {
+      PointF[] old = CopyPointsArray();
       myPoints = new List<PointF>(pts);
+      Changed(ChangedAllPoints, 0, old, NullRect, 0, CopyPointsArray(), NullRect);
+      UpdateStrokeBounds();
+    }
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint != ChangedAllPoints) { base.ChangeValue(e, undo); return; }
+      myPoints = new List<PointF>((PointF[])e.GetValue(undo));
       UpdateStrokeBounds();
     }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace Northwoods.Go {
   public enum GoPickInRectangleStyle { SelectableOnlyContained, SelectableOnlyIntersectsBounds }
@@ -158,7 +159,8 @@ namespace Northwoods.Go {
       GoCopyDictionary env = new GoCopyDictionary();
       Document.StartTransaction();
       Selection.Clear();
-      foreach (GoObject o in myClipboard) {
+      // Links are copied after the other parts, so they join the copies of their ports.
+      foreach (GoObject o in myClipboard.OrderBy(x => x is IGoLink)) {
         GoObject c = env.CopyComplete(o);
         Document.Add(c);
         Selection.Add(c);

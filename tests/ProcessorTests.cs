@@ -47,13 +47,15 @@ public class ProcessorTests : IDisposable {
   [Fact]
   public void R2_EditingAConnectorsTextChangesItsPartnerAndUndoesAsOne() {
     List<RemoteConnectorNode> rcs = Connectors();
+    List<string> before = Describe();
     Ui.Edit(View, rcs[0].Label, "Invoice");
     Assert.Equal("Invoice", rcs[1].Text);
     Assert.Equal("B", rcs[2].Text);
+    List<string> after = Describe();
     Ui.Key(View, Keys.Control | Keys.Z);
-    Assert.Equal(new[] { "A", "A" }, new[] { rcs[0].Text, rcs[1].Text });
+    Assert.Equal(before, Describe());
     Ui.Key(View, Keys.Control | Keys.Y);
-    Assert.Equal(new[] { "Invoice", "Invoice" }, new[] { rcs[0].Text, rcs[1].Text });
+    Assert.Equal(after, Describe());
   }
 
   [Fact]
@@ -98,9 +100,10 @@ public class ProcessorTests : IDisposable {
   public void R5_PastedPairFlowAndCommentHaveTheirOwnParts() {
     Ui.Load(form, Pair + "<flow from='p' to='q' points='0 0 50 40 100 0' label='go' /><comment xy='0 90' text='note' /></root>");
     List<string> before = Describe();
-    GoObject[] copies = Ui.Paste(View, View.Document.ToArray());
-    RemoteConnectorNode a = (RemoteConnectorNode)copies[0], b = (RemoteConnectorNode)copies[1];
-    FlowLink f = (FlowLink)copies[2];
+    // The flow is selected before its connectors.
+    GoObject[] copies = Ui.Paste(View, View.Document.OrderBy(o => !(o is FlowLink)).ToArray());
+    RemoteConnectorNode a = copies.OfType<RemoteConnectorNode>().First(), b = copies.OfType<RemoteConnectorNode>().Last();
+    FlowLink f = copies.OfType<FlowLink>().Single();
     Assert.Equal(Flows()[0].RealLink.CopyPointsArray(), f.RealLink.CopyPointsArray());
     View.MoveSelection(View.Selection, new SizeF(0, 200), false);
     Assert.Same(f, f.RealLink.Parent);
@@ -111,7 +114,7 @@ public class ProcessorTests : IDisposable {
     a.Label.Text = "Y";
     Assert.Equal("Y", b.Text);
     f.Label.Text = "went";
-    ((GoComment)copies[3]).Text = "copied";
+    copies.OfType<GoComment>().Single().Text = "copied";
     foreach (GoObject c in copies) c.Remove();
     Assert.Equal(before, Describe());
   }
