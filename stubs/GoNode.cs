@@ -146,9 +146,8 @@ namespace Northwoods.Go {
     }
 
     public override void ChangeValue(GoChangedEventArgs e, bool undo) {
-      if (e.SubHint != ChangedAllPoints) { base.ChangeValue(e, undo); return; }
-      myPoints = new List<PointF>((PointF[])e.GetValue(undo));
-      UpdateStrokeBounds();
+      if (e.SubHint == ChangedAllPoints) SetPoints((PointF[])e.GetValue(undo));
+      else base.ChangeValue(e, undo);
     }
 
     internal void UpdateStrokeBounds() {
