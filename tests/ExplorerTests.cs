@@ -111,6 +111,23 @@ public class ExplorerTests : IDisposable {
     for (int i = 0; i < 100 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); i++) Thread.Sleep(100);
     Assert.Equal(new[] { Path.GetFullPath(Root + "docs/guide.pdf"), "http://www.diagramvendor.example/documentation.html" },
       File.ReadAllLines(log).OrderBy(l => l));
+
+    // with no opener on the PATH, the failure shows in a message box and the explorer goes on
+    string path = Environment.GetEnvironmentVariable("PATH");
+    Environment.SetEnvironmentVariable("PATH", "/nonexistent");
+    int boxes = 0;
+    var closer = new System.Windows.Forms.Timer { Interval = 200, Enabled = true };
+    closer.Tick += delegate {
+      foreach (var f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f != form).ToList()) { boxes++; f.Close(); }
+    };
+    try {
+      Ui.Click(view, Icons().First(n => n.Label.Text == "guide.pdf").Icon.Center);
+    } finally {
+      closer.Dispose();
+      Environment.SetEnvironmentVariable("PATH", path);
+    }
+    Assert.Equal(1, boxes);
+    Assert.False(view.UseWaitCursor);
   }
 
   [Fact]

@@ -228,7 +228,7 @@ public class InstrumentDemoTests : IDisposable {
     Assert.Equal(s.Width, s.Height);
     Assert.Equal(200 - 60, s.Width);
     Assert.Equal(bg.X + bg.Width / 2, s.X + s.Width / 2, 3);
-    Assert.Equal(bg.Y + bg.Height / 2, s.Y + s.Height / 2, 3);
+    Assert.Equal(30 + (bg.Height - 30 - k.BottomRightMargin.Height) / 2, s.Y + s.Height / 2, 3);
     Assert.Equal(s, k.Indicator.Bounds);
   }
 

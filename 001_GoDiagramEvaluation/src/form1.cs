@@ -147,12 +147,16 @@ namespace GoDiagramEvaluation {
         if (ansc.Action == "open") {
           // Process.Start hands paths and URLs to the shell, which opens them with their
           // associated program; where it can't (Mono), the desktop's opener gets them. The wait
-          // cursor covers that call.
+          // cursor covers that call. Where no opener starts either, the failure is shown.
           goView1.UseWaitCursor = true;
           try {
             Process.Start(ansc.Fullpath);
           } catch (Win32Exception) {
-            Process.Start("xdg-open", "\"" + ansc.Fullpath + "\"");
+            try {
+              Process.Start("xdg-open", "\"" + ansc.Fullpath + "\"");
+            } catch (Win32Exception ex) {
+              MessageBox.Show(ex.Message);
+            }
           }
           goView1.UseWaitCursor = false;
         }

@@ -39,12 +39,12 @@ namespace Pipes
                 // down to 25, while 38 leaves 13 and goes up to 50.
                 gx = gpx - gpx % this.CellSize.Width;
                 if (Math.Abs(gpx % this.CellSize.Width) > Math.Abs(this.CellSize.Width / 2))
-                    ax = gx + this.CellSize.Width;
+                    ax = gx + Math.Sign(gpx) * this.CellSize.Width;
                 else
                     ax = gx;
                 gy = gpy - gpy % this.CellSize.Height;
                 if (Math.Abs(gpy % this.CellSize.Height) > Math.Abs(this.CellSize.Height / 2))
-                    ay = gy + this.CellSize.Height;
+                    ay = gy + Math.Sign(gpy) * this.CellSize.Height;
                 else
                     ay = gy;
 

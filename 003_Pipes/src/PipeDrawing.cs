@@ -19,13 +19,13 @@ namespace Pipes
             // Overrides whatever minimum the caller passes.
             min = new SizeF(25, 25);
             PointF newP;
-            if ((newPoint.X - origRect.X) % 25 > 12)
-                newP = new PointF(newPoint.X - (newPoint.X - origRect.X) % 25 + 25, newPoint.Y);
+            if (Math.Abs((newPoint.X - origRect.X) % 25) > 12)
+                newP = new PointF(newPoint.X - (newPoint.X - origRect.X) % 25 + Math.Sign(newPoint.X - origRect.X) * 25, newPoint.Y);
             else
                 newP = new PointF(newPoint.X - (newPoint.X - origRect.X) % 25, newPoint.Y);
 
-            if ((newPoint.Y - origRect.Y) % 25 > 12)
-                newP = new PointF(newP.X, newPoint.Y - (newPoint.Y - origRect.Y) % 25 + 25);
+            if (Math.Abs((newPoint.Y - origRect.Y) % 25) > 12)
+                newP = new PointF(newP.X, newPoint.Y - (newPoint.Y - origRect.Y) % 25 + Math.Sign(newPoint.Y - origRect.Y) * 25);
             else
                 newP = new PointF(newP.X, newPoint.Y - (newPoint.Y - origRect.Y) % 25);
 

@@ -73,8 +73,8 @@ namespace InstrumentDemo
           }
         } else {  // Vertical
           if (r.Height < 40) {  // determine points based on size
-            scale.StartPoint = new PointF(r.X+r.Width/2, r.Y+r.Height/10);
-            scale.EndPoint = new PointF(r.X+r.Width/2, r.Y+9*r.Height/10);
+            scale.StartPoint = new PointF(r.X+r.Width/2, r.Y+9*r.Height/10);
+            scale.EndPoint = new PointF(r.X+r.Width/2, r.Y+r.Height/10);
           } else {
             // At 40 units or more, the start point is at the bottom and the end point at the top.
             scale.StartPoint = new PointF(r.X+r.Width/2, r.Y+r.Height-10);

@@ -330,7 +330,7 @@ namespace InstrumentDemo
   {
     public override double ValidValue(double val) {
       // Wraps at 120, a full day at 5 units per hour, regardless of the scale, e.g. 125 becomes 5.
-      if (val > 120 || val < 0)
+      if (val >= 120 || val < 0)
         val = val % 120;
       val = QuantizeValue(val);
       return val;

@@ -82,10 +82,11 @@ namespace InstrumentDemo
           if (r.Height > (tl.Height+br.Height)) { r.Y += tl.Height; r.Height -= tl.Height+br.Height; }
           // hey, this is a knob, so let's make it a square!
           if (r.Width != r.Height) {
+            PointF c = new PointF(r.X + r.Width/2, r.Y + r.Height/2);
             r.Width = Math.Min(r.Width, r.Height);
             r.Height = r.Width;
-            r.X = Background.Left + Background.Width/2 - r.Width/2;
-            r.Y = Background.Top + Background.Height/2 - r.Height/2;
+            r.X = c.X - r.Width/2;
+            r.Y = c.Y - r.Height/2;
           }
           // layout the rest of the children that depend on background
           if (Scale != null) Scale.Bounds = r;

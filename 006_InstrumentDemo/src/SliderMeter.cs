@@ -55,8 +55,8 @@ namespace InstrumentDemo {
         }
       } else {
         if (r.Height < 4*ScaleMargin) {
-          scale.StartPoint = new PointF(r.X + r.Width/2, r.Y + r.Height/10);
-          scale.EndPoint = new PointF(r.X + r.Width/2, r.Y + 9*r.Height/10);
+          scale.StartPoint = new PointF(r.X + r.Width/2, r.Y + 9*r.Height/10);
+          scale.EndPoint = new PointF(r.X + r.Width/2, r.Y + r.Height/10);
         } else {
           scale.StartPoint = new PointF(r.X + r.Width/2, r.Y + r.Height - ScaleMargin);
           scale.EndPoint = new PointF(r.X + r.Width/2, r.Y + ScaleMargin);

@@ -295,7 +295,6 @@ namespace Node_Link_Demo
       this.LayoutChildren(null);
     }
 
-    [NonSerialized()]
     private float myLGexpandedHeight = 200;
 
     private int myLGexpandedTopindex = -1;
