@@ -4,10 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 namespace Northwoods.Go.Instruments {
-  public static class IndicatorOrientation {
-    public const System.Windows.Forms.Orientation Horizontal = System.Windows.Forms.Orientation.Horizontal;
-  }
-
   public enum GraduatedScaleLabelStyle { Top, Lower }
   public enum IndicatorNeedleStyle { Line, WedgeSpread }
   public enum IndicatorSliderStyle { Notch }
@@ -27,7 +23,7 @@ namespace Northwoods.Go.Instruments {
       LayoutChildren(null);
     }
 
-    public System.Windows.Forms.Orientation Orientation { get; set; } = IndicatorOrientation.Horizontal;
+    public System.Windows.Forms.Orientation Orientation { get; set; } = System.Windows.Forms.Orientation.Horizontal;
     public int LabelSpot { get; set; } = MiddleBottom;
     public int LabelRelativeSpot { get; set; } = MiddleBottom;
     public SizeF TopLeftMargin { get; set; } = new SizeF(10, 10);

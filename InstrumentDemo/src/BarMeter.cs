@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Windows.Forms;
 using Northwoods.Go;
 using Northwoods.Go.Instruments;
 
@@ -61,7 +62,7 @@ namespace InstrumentDemo
       GraduatedScaleLinear scale = Scale as GraduatedScaleLinear;
       if (scale != null) {  // orient linear scale
         RectangleF r = scale.Bounds;
-        if (Orientation == IndicatorOrientation.Horizontal) {
+        if (Orientation == Orientation.Horizontal) {
           // Below 40 units, fixed 10-unit insets would eat most of the scale, so the insets become
           // 10% of the width instead. For a width of 30, the points land at X+3 and X+27.
           if (r.Width < 40) {  // determine points based on size
