@@ -102,11 +102,11 @@ namespace GoDiagramEvaluation {
 
       MenuGroup = menu;
 
-      GoDocument doc2 = goView1.Document;
+      GoDocument document = goView1.Document;
 
       // The menu lives in its own layer before the default one. DeleteNodes clears only the
       // default layer, so the menu survives every topic change and draws beneath the icons.
-      MenuLayer = doc2.Layers.CreateNewLayerBefore(doc2.Layers.Default);
+      MenuLayer = document.Layers.CreateNewLayerBefore(document.Layers.Default);
       MenuLayer.Add(menu);
 
       // show the menu in the visible part of the view
@@ -124,8 +124,7 @@ namespace GoDiagramEvaluation {
     }
 
     private MenuItem GetMenuItem(string label) {
-      MenuItem mi = new MenuItem(label);
-      return mi;
+      return new MenuItem(label);
     }
 
     private void goView1_ObjectEnterLeave(object sender, GoObjectEnterLeaveEventArgs e) {
@@ -143,17 +142,17 @@ namespace GoDiagramEvaluation {
     private void goView1_ObjectSingleClicked(object sender, GoObjectEventArgs e) {
       // if this is an icon for an file we should open, do it.
       if (e.GoObject.ParentNode is ActionNode) {
-        ActionNode ansc = e.GoObject.ParentNode as ActionNode;
-        if (ansc.Action == "open") {
+        ActionNode anode = e.GoObject.ParentNode as ActionNode;
+        if (anode.Action == "open") {
           // Process.Start hands paths and URLs to the shell, which opens them with their
           // associated program; where it can't (Mono), the desktop's opener gets them. The wait
           // cursor covers that call. Where no opener starts either, the failure is shown.
           goView1.UseWaitCursor = true;
           try {
-            Process.Start(ansc.Fullpath);
+            Process.Start(anode.Fullpath);
           } catch (Win32Exception) {
             try {
-              Process.Start("xdg-open", "\"" + ansc.Fullpath + "\"");
+              Process.Start("xdg-open", "\"" + anode.Fullpath + "\"");
             } catch (Win32Exception ex) {
               MessageBox.Show(ex.Message);
             }
@@ -359,8 +358,8 @@ namespace GoDiagramEvaluation {
     }
 
     protected GoImage LoadIcon(string file) {
-      Icon sz = new Icon(file, 48, 48);
-      Bitmap bm = sz.ToBitmap();
+      Icon icon = new Icon(file, 48, 48);
+      Bitmap bm = icon.ToBitmap();
       GoImage img = new GoImage();
       img.Image = bm;
       return img;
