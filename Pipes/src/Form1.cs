@@ -13,7 +13,7 @@ namespace Pipes
         public static bool DragAll = false;
 
         private static readonly string[] pieceNames = { "T up", "T down", "T left", "T right", "Cross", "Horizontal", "Vertical", "Top left", "Top right", "Bottom left", "Bottom right" };
-        private static readonly Func<GoDrawing>[] builders = { PipeBuilder.BuildTUp, PipeBuilder.BuildTDown, PipeBuilder.BuildTLeft, PipeBuilder.BuildTRight, PipeBuilder.BuildT, PipeBuilder.BuildHorizontal, PipeBuilder.BuildVertical, PipeBuilder.BuildTLCorner, PipeBuilder.BuildTRCorner, PipeBuilder.BuildBLCorner, PipeBuilder.BuildBRCorner };
+        private static readonly Func<GoDrawing>[] builders = { PipeBuilder.BuildTUp, PipeBuilder.BuildTDown, PipeBuilder.BuildTLeft, PipeBuilder.BuildTRight, PipeBuilder.BuildCross, PipeBuilder.BuildHorizontal, PipeBuilder.BuildVertical, PipeBuilder.BuildTLCorner, PipeBuilder.BuildTRCorner, PipeBuilder.BuildBLCorner, PipeBuilder.BuildBRCorner };
 
         /// <summary>
         /// The open ends of each piece: x and y from the icon's top-left corner, then the spot

@@ -23,13 +23,11 @@ namespace Pipes
                 float gx, gy;
                 float gpx = obj.Position.X;
                 float gpy = obj.Position.Y;
-                StickyPort port;
                 // An open end on the left or top side sticks out half a port (4 of the 8 units)
                 // past the node, so the node position is shifted back onto the icon edge before
                 // rounding.
-                foreach (IGoPort p1 in sn.Ports)
+                foreach (StickyPort port in sn.Ports)
                 {
-                    port = (StickyPort)p1;
                     if (port.FromSpot == GoObject.MiddleLeft)
                         gpx += 4;
                     else if (port.FromSpot == GoObject.MiddleTop)

@@ -89,7 +89,7 @@ namespace Pipes
         /// <summary>
         /// A cross with four arms, each 25 wide, on a 75 by 75 box.
         /// </summary>
-        public static GoDrawing BuildT()
+        public static GoDrawing BuildCross()
         {
             GoDrawing d = new PipeDrawing();
             d.StartAt(0, 25);

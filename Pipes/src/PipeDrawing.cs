@@ -64,11 +64,8 @@ namespace Pipes
             if (sn == null || !Resizable)
                 return;
 
-            StickyPort port;
-
-            foreach (IGoPort p in sn.Ports)
+            foreach (StickyPort port in sn.Ports)
             {
-                port = (StickyPort)p;
                 if (port.ConnectedTo == null)
                 {
 

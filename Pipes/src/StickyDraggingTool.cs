@@ -105,8 +105,7 @@ namespace Pipes
             GoNodePortEnumerator ports = s.Ports;
             foreach (IGoPort p in ports)
             {
-                GoPort p1 = (GoPort)p;
-                StickyPort port = p1 as StickyPort;
+                StickyPort port = p as StickyPort;
                 if (port != null && port.ConnectedTo != null)
                 {
                     AddNode(c, port.ConnectedTo.Node as StickyNode);

@@ -57,10 +57,8 @@ namespace Pipes
             if (Resizable)
             {
                 base.LayoutChildren(childchanged);
-                StickyPort port;
-                foreach (IGoPort p in Ports)
+                foreach (StickyPort port in Ports)
                 {
-                    port = (StickyPort)p;
                     switch (port.FromSpot)
                     {
                         case MiddleBottom:
@@ -101,19 +99,15 @@ namespace Pipes
         /// </summary>
         public void Rotate(bool clockwise)
         {
-            PointF stickypoint;
-            stickypoint = new PointF(this.Location.X, this.Location.Y);
+            PointF stickypoint = this.Location;
 
-            PointF[] offsets;
-            offsets = new PointF[this.Ports.Count];
+            PointF[] offsets = new PointF[this.Ports.Count];
 
             // Port offsets from the icon center are saved before the turn, because the icon center
             // moves during it.
             int index = 0;
-            GoPort cp;
-            foreach (IGoPort p in this.Ports)
+            foreach (GoPort cp in this.Ports)
             {
-                cp = (GoPort)p;
                 float ox = cp.Center.X - this.Icon.Center.X;
                 float oy = cp.Center.Y - this.Icon.Center.Y;
                 offsets[index++] = new PointF(ox, oy);
@@ -195,8 +189,7 @@ namespace Pipes
             //unconnectable ports
             foreach (IGoPort port in this.Ports)
             {
-                GoPort p = (GoPort)port;
-                StickyPort sp = p as StickyPort;
+                StickyPort sp = port as StickyPort;
                 if (sp != null && sp.ConnectedTo != null && !sp.CanConnectTo(sp.ConnectedTo))
                 {
                     // Both sides are cleared so a join never points one way only; a copied end still
@@ -215,9 +208,8 @@ namespace Pipes
             // The high count caps how many objects are picked, so in practice every one is
             // returned.
             this.Document.PickObjectsInRectangle(this.Bounds, GoPickInRectangleStyle.SelectableOnlyContained, nearby, 999999);
-            foreach (IGoPort index in this.Ports)
+            foreach (StickyPort sport in this.Ports)
             {
-                StickyPort sport = (StickyPort)index;
                 foreach (GoObject obj in nearby)
                 {
                     GoNode node = (GoNode)obj;
