@@ -171,8 +171,7 @@ namespace OrgCharter
         }
       } else {
         // iterate over all the GoPorts
-        GoNodePortEnumerator pen = node.Ports;
-        foreach (GoPort port in pen) {
+        foreach (GoPort port in node.Ports) {
           Writer.DefineObject(port);
         }
       }
@@ -264,8 +263,7 @@ namespace OrgCharter
         Writer.GenerateObject(graphObj);
       } else {
         // iterate over all the GoPorts
-        GoNodePortEnumerator pen = node.Ports;
-        foreach (GoPort port in pen) {
+        foreach (GoPort port in node.Ports) {
           Writer.GenerateObject(port);
         }
       }
@@ -505,11 +503,11 @@ namespace OrgCharter
         // that accepts incoming links only, any other name a right-side port that starts links
         // only. An empty name throws IndexOutOfRangeException and a null name throws
         // NullReferenceException.
-        bool su = pname[0] == 'L';
-        gnp.LeftSide = su;
-        gnp.IsValidFrom = !su;
-        gnp.IsValidTo = su;
-        if (su) {
+        bool leftSide = pname[0] == 'L';
+        gnp.LeftSide = leftSide;
+        gnp.IsValidFrom = !leftSide;
+        gnp.IsValidTo = leftSide;
+        if (leftSide) {
           gn.AddLeftPort(gnp);
         } else {
           gn.AddRightPort(gnp);
