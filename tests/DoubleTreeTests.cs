@@ -6,10 +6,10 @@ using System.Xml.Linq;
 using Northwoods.Go;
 using Xunit;
 
-// Job D1: Form1 shown as Main shows it, so its Load handler reads data.xml and lays out both sides.
+// Form1 shown as Main shows it, so its Load handler reads data.xml and lays out both sides.
 public class DoubleTreeTests {
   [Fact]
-  public void D1_StartShowsTheDoubleTree() {
+  public void StartShowsTheDoubleTree() {
     using (DoubleTree.Form1 form = Ui.Show(new DoubleTree.Form1())) {
       GoView view = Ui.Field<GoView>(form, "goView1");
       List<GoBasicNode> nodes = view.Document.OfType<GoBasicNode>().ToList();

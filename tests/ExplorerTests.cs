@@ -8,7 +8,7 @@ using Northwoods.Go;
 using Xunit;
 using GoDiagramEvaluation;
 
-// Jobs E1-E5. form1.cs's default root C:\godiagram\ resolves, under MONO_IOMAP=all, to
+// form1.cs's default root C:\godiagram\ resolves, under MONO_IOMAP=all, to
 // C:/godiagram/ below the working folder, so each test lays out that tree first and removes it after.
 public class ExplorerTests : IDisposable {
   const string Root = "C:/godiagram/";
@@ -44,7 +44,7 @@ public class ExplorerTests : IDisposable {
   MenuItem Menu(string text) { return Ui.Field<GoListGroup>(form, "MenuGroup").OfType<MenuItem>().First(m => m.Label.Text == text); }
 
   [Fact]
-  public void E1_StartShowsMenuAndDocumentation() {
+  public void StartShowsMenuAndDocumentation() {
     Assert.EndsWith(" for evaluation in C:\\godiagram\\", form.Text);
     GoListGroup menu = Ui.Field<GoListGroup>(form, "MenuGroup");
     Assert.Equal(new[] { "Documentation", "Sample Projects", "Run Samples", "Support", "Buy" },
@@ -55,7 +55,7 @@ public class ExplorerTests : IDisposable {
   }
 
   [Fact]
-  public void E2_TopicsListTheirFilesAndWrap() {
+  public void TopicsListTheirFilesAndWrap() {
     Ui.Click(view, Menu("Run Samples").Label.Center);
     Assert.True(Menu("Run Samples").Highlight);
     Assert.False(Menu("Documentation").Highlight);
@@ -77,7 +77,7 @@ public class ExplorerTests : IDisposable {
   static void Application_DoEvents() { System.Windows.Forms.Application.DoEvents(); }
 
   [Fact]
-  public void E3_HoverTurnsTextYellowThenWhite() {
+  public void HoverTurnsTextYellowThenWhite() {
     GoText label = Menu("Support").Label;
     Ui.Move(view, label.Center, false);
     Assert.Equal(Color.Yellow, label.TextColor);
@@ -87,7 +87,7 @@ public class ExplorerTests : IDisposable {
 
   // Mono runs a sample .exe itself; the sample here is a tiny program that leaves a mark.
   [Fact]
-  public void E4_ClickRunsTheSample() {
+  public void ClickRunsTheSample() {
     string mark = Path.GetFullPath(Root + "started.txt");
     var cp = new Microsoft.CSharp.CSharpCodeProvider();
     var opts = new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = Root + "Samples/Hello.exe" };
@@ -102,7 +102,7 @@ public class ExplorerTests : IDisposable {
 
   // A document and a link go to the desktop's opener, the stand-in in stubs/ that logs them.
   [Fact]
-  public void E4_ClickHandsDocumentsAndLinksToTheOpener() {
+  public void ClickHandsDocumentsAndLinksToTheOpener() {
     string log = Path.GetFullPath(Root + "opened.txt");
     Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
     Ui.Click(view, Icons().First(n => n.Label.Text == "guide.pdf").Icon.Center);
@@ -131,7 +131,7 @@ public class ExplorerTests : IDisposable {
   }
 
   [Fact]
-  public void E5_ManyIconsScrollAndTheMenuStays() {
+  public void ManyIconsScrollAndTheMenuStays() {
     for (int i = 0; i < 60; i++) File.WriteAllText(Root + "Samples/S" + i + ".exe", "");
     form.Height = 300;
     Ui.Click(view, Menu("Run Samples").Label.Center);

@@ -7,7 +7,7 @@ using Northwoods.Go.Instruments;
 using Xunit;
 using InstrumentDemo;
 
-// Jobs I1-I7. The form's timer is stopped; ticks are sent through it by hand.
+// The form's timer is stopped; ticks are sent through it by hand.
 public class InstrumentDemoTests : IDisposable {
   readonly Form1 form;
   readonly GoView view;
@@ -30,7 +30,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I1_StartShowsEveryInstrumentAndTanksJoinedByPipes() {
+  public void StartShowsEveryInstrumentAndTanksJoinedByPipes() {
     Assert.All(new[] { typeof(BarMeter), typeof(BarMeterElliptical), typeof(KnobMeter), typeof(SliderMeter),
         typeof(SliderMeterElliptical), typeof(Thermometer), typeof(Clock), typeof(TimelineGroup) },
       t => Assert.Single(view.Document, o => o.GetType() == t));
@@ -47,7 +47,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I2_DraggingIndicatorsSetsValuesWithinTheScale() {
+  public void DraggingIndicatorsSetsValuesWithinTheScale() {
     BarMeter bar = Find<BarMeter>();
     DragValue(view, bar, bar.Indicator.Value, 85);
     Assert.Equal(85, bar.Indicator.Value, 1);
@@ -66,7 +66,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I3_ClockTicksEverySecond() {
+  public void ClockTicksEverySecond() {
     Clock c = Find<Clock>();
     c.SetTime(13, 5, 6);
     Tick();
@@ -82,7 +82,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I4_TanksDrainThroughTheirPipesOnEachTick() {
+  public void TanksDrainThroughTheirPipesOnEachTick() {
     Pipe p = view.Document.OfType<Pipe>().First();
     Tank from = (Tank)p.FromPort.Node, to = (Tank)p.ToPort.Node;
     double total = view.Document.OfType<Tank>().Sum(t => t.Value);
@@ -94,7 +94,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I5_EditingATankLabelSetsItsLevelAsOneUndoableEdit() {
+  public void EditingATankLabelSetsItsLevelAsOneUndoableEdit() {
     Tank tank = view.Document.OfType<Tank>().First();
     Ui.Edit(view, tank.Label, "250");
     Assert.Equal(250, tank.Value);
@@ -108,7 +108,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I6_ThermometerBarSetsCelsiusAndFahrenheit() {
+  public void ThermometerBarSetsCelsiusAndFahrenheit() {
     Thermometer th = Find<Thermometer>();
     DragValue(view, th, th.Celsius, 40);
     Assert.Equal(40, th.Celsius, 1);
@@ -141,7 +141,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I7_TimelineHasWeeksAndDaysFrom19January2004() {
+  public void TimelineHasWeeksAndDaysFrom19January2004() {
     Timeline[] t = Find<TimelineGroup>().OfType<Timeline>().ToArray();
     Assert.Equal(new double[] { 7, 1 }, t.Select(x => x.TickUnit));
     Assert.All(t, x => Assert.Equal(new DateTime(2004, 1, 19), DateTime.FromOADate(x.Minimum)));
@@ -151,7 +151,7 @@ public class InstrumentDemoTests : IDisposable {
   }
 
   [Fact]
-  public void I8_PastedThermometerAndClockHaveTheirOwnParts() {
+  public void PastedThermometerAndClockHaveTheirOwnParts() {
     Thermometer th = Find<Thermometer>();
     Clock c = Find<Clock>();
     double celsius = th.Celsius;

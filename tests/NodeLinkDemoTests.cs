@@ -7,7 +7,7 @@ using Northwoods.Go;
 using Xunit;
 using Node_Link_Demo;
 
-// Jobs N1-N4, through Form1 as Main creates it, then the scrolling rules they rest on.
+// The jobs through Form1 as Main creates it, then the scrolling rules they rest on.
 public class NodeLinkDemoTests : IDisposable {
   readonly Form1 form;
   readonly GoView view;
@@ -24,7 +24,7 @@ public class NodeLinkDemoTests : IDisposable {
   GoLink LinkFrom(int item) { return view.Document.OfType<GoLink>().Single(l => l.FromPort == rec.GetRightPort(item)); }
 
   [Fact]
-  public void N1_StartLinksRecordItemsAndSequencedNodes() {
+  public void StartLinksRecordItemsAndSequencedNodes() {
     Assert.Equal(12, rec.ItemCount);
     Assert.True(rec.ListGroup[4].Visible);
     Assert.False(rec.ListGroup[5].Visible);
@@ -37,7 +37,7 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
-  public void N2_ButtonsAndThumbScrollOneUndoableStepEachAndTheTrackPages() {
+  public void ButtonsAndThumbScrollOneUndoableStepEachAndTheTrackPages() {
     GoScrollBar sb = rec.ScrollBar;
     float y = LinkFrom(1).GetPoint(0).Y;
     Ui.Click(view, sb.DownButton.Center);
@@ -82,7 +82,7 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
-  public void N3_HandleCollapsesAndExpandsKeepingScrollAndLinks() {
+  public void HandleCollapsesAndExpandsKeepingScrollAndLinks() {
     rec.ScrollDown(true);
     PointF end = LinkFrom(7).GetPoint(0);
     GoObject handle = rec.Titlebar[2];
@@ -98,7 +98,7 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
-  public void N4_ItemsAreAddedWithPortsAndTextsReadAndWritten() {
+  public void ItemsAreAddedWithPortsAndTextsReadAndWritten() {
     rec.InsertString(1, "inserted");
     Assert.Equal(13, rec.ItemCount);
     Assert.Equal("inserted", rec.GetString(1));
@@ -112,7 +112,7 @@ public class NodeLinkDemoTests : IDisposable {
   }
 
   [Fact]
-  public void N5_PastedSequencedNodeAndRecordHaveTheirOwnPortsLabelsAndItems() {
+  public void PastedSequencedNodeAndRecordHaveTheirOwnPortsLabelsAndItems() {
     SequencedNode s = view.Document.OfType<SequencedNode>().First();
     PointF top = s.TopPort.Center;
     GoObject[] copies = Ui.Paste(view, s, rec);

@@ -9,7 +9,7 @@ using Northwoods.Go;
 using Xunit;
 using OrgCharter;
 
-// Jobs O1-O3: Form1 opens its shipped GraphML chart at start; files go through its own
+// Form1 opens its shipped GraphML chart at start; files go through its own
 // LoadDocument and SaveDocument, which the Open and Save As commands call.
 public class OrgCharterTests : IDisposable {
   readonly Form1 form = Ui.Show(new Form1());
@@ -33,7 +33,7 @@ public class OrgCharterTests : IDisposable {
   }
 
   [Fact]
-  public void O1_StartOpensTheShippedChart() {
+  public void StartOpensTheShippedChart() {
     Assert.Equal(8, People().Count);
     GoTextNode ceo = Person("Ada Park");
     Assert.Equal("Ada Park\nChief Executive", ceo.Text);
@@ -51,7 +51,7 @@ public class OrgCharterTests : IDisposable {
   }
 
   [Fact]
-  public void O2_SaveWritesOneGraphNodesBeforeEdges() {
+  public void SaveWritesOneGraphNodesBeforeEdges() {
     XmlDocument x = new XmlDocument();
     x.LoadXml(Ui.Save(form));
     Assert.Equal("graphml", x.DocumentElement.Name);
@@ -65,7 +65,7 @@ public class OrgCharterTests : IDisposable {
 
   // The shipped chart with one more person whose link leaves from a named <port> of hers.
   [Fact]
-  public void O3_SavedChartOpensTheSame() {
+  public void SavedChartOpensTheSame() {
     string ship = new StreamReader(typeof(Form1).Assembly.GetManifestResourceStream("OrgCharter.orgchart.graphml")).ReadToEnd();
     Ui.Load(form, ship.Replace("</desc>", "</desc><node id='ivy'><data key='text'>Ivy Moss\nAssistant</data>"
       + "<data key='location'>160 80</data><port name='down' /></node><edge source='ivy' sourceport='down' target='ceo' />"));

@@ -6,7 +6,7 @@ using Northwoods.Go;
 using Xunit;
 using Pipes;
 
-// Jobs P1-P9, then the rules they rest on. The n-th piece added has its icon's corner at
+// The jobs, then the rules they rest on. The n-th piece added has its icon's corner at
 // (25 + 125 * (n % 6), 25 + 125 * (n / 6)): a first cross spans 25-100, a second horizontal 150-250.
 public class PipesTests : IDisposable {
   const int Cross = 4, Horizontal = 5, Vertical = 6;
@@ -38,7 +38,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P1_StartOffersGridStickyToolDragAllAndElevenPieces() {
+  public void StartOffersGridStickyToolDragAllAndElevenPieces() {
     Assert.Equal(new SizeF(25, 25), Assert.IsType<MyGrid>(view.Grid).CellSize);
     Assert.IsType<StickyDraggingTool>(view.DraggingTool);
     CheckBox box = Ui.Field<CheckBox>(form, "dragAllBox");
@@ -65,7 +65,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P2_DragHighlightsSnapsAndJoinsOnRelease() {
+  public void DragHighlightsSnapsAndJoinsOnRelease() {
     StickyNode cross = Add(Cross), pipe = Add(Horizontal);
     Stick(false);
     Assert.True(RedShown());
@@ -77,7 +77,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P3_DragAllMovesJoinedPiecesElseCutsLoose() {
+  public void DragAllMovesJoinedPiecesElseCutsLoose() {
     StickyNode cross = Add(Cross), pipe = Add(Horizontal);
     Stick();
     Ui.Field<CheckBox>(form, "dragAllBox").Checked = true;
@@ -95,14 +95,14 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P4_DropSnapsIconCornerToGrid() {
+  public void DropSnapsIconCornerToGrid() {
     StickyNode t = Add(0);
     Ui.Drag(view, new PointF(60, 60), new PointF(98, 73));
     Assert.Equal(new PointF(75, 50), t.Icon.Position);
   }
 
   [Fact]
-  public void P5_StraightPieceResizesBy25FromItsFreeEnd() {
+  public void StraightPieceResizesBy25FromItsFreeEnd() {
     StickyNode cross = Add(Cross), pipe = Add(Horizontal);
     Stick();
     Ui.Click(view, new PointF(150, 62));
@@ -118,7 +118,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P6_TurnsSelectedPiecesWithTheirEnds() {
+  public void TurnsSelectedPiecesWithTheirEnds() {
     StickyNode t = Add(0);
     PointF at = t.Location;
     Button("Turn right").PerformClick();
@@ -134,7 +134,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P7_SelectedPieceTurnsGreyThenBlue() {
+  public void SelectedPieceTurnsGreyThenBlue() {
     StickyNode a = Add(0), b = Add(1);
     Assert.Equal(Color.FromArgb(0, 115, 250), ((GoShape)a.Icon).BrushColor);
     Assert.Equal(Color.FromArgb(200, 200, 200), ((GoShape)b.Icon).BrushColor);
@@ -143,7 +143,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P8_CopyPasteMakesALoosePieceAndKeepsTheOriginalJoin() {
+  public void CopyPasteMakesALoosePieceAndKeepsTheOriginalJoin() {
     StickyNode cross = Add(Cross), pipe = Add(Horizontal);
     Stick();
     Ui.Key(view, Keys.Control | Keys.C);
@@ -159,7 +159,7 @@ public class PipesTests : IDisposable {
   }
 
   [Fact]
-  public void P9_UndoAndRedoMovesJoinsResizeAndTurnKeepEndsOnTheirPieces() {
+  public void UndoAndRedoMovesJoinsResizeAndTurnKeepEndsOnTheirPieces() {
     StickyNode cross = Add(Cross), pipe = Add(Horizontal), t = Add(0);
     Stick();
     StickyPort a = End(cross, GoObject.MiddleRight), b = End(pipe, GoObject.MiddleLeft);

@@ -7,7 +7,7 @@ using Northwoods.Go;
 using Xunit;
 using Processor;
 
-// Jobs R1-R4: Form1 opens its shipped flow diagram at start; files go through its own
+// Form1 opens its shipped flow diagram at start; files go through its own
 // LoadDocument and SaveDocument, which the Open and Save As commands call.
 public class ProcessorTests : IDisposable {
   readonly Form1 form = Ui.Show(new Form1());
@@ -30,7 +30,7 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R1_StartOpensTheShippedDiagram() {
+  public void StartOpensTheShippedDiagram() {
     Assert.Single(View.Document.OfType<GoComment>());
     List<RemoteConnectorNode> rcs = Connectors();
     Assert.Equal(new[] { "A", "A", "B", "B" }, rcs.Select(n => n.Text));
@@ -45,7 +45,7 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R2_EditingAConnectorsTextChangesItsPartnerAndUndoesAsOne() {
+  public void EditingAConnectorsTextChangesItsPartnerAndUndoesAsOne() {
     List<RemoteConnectorNode> rcs = Connectors();
     List<string> before = Describe();
     Ui.Edit(View, rcs[0].Label, "Invoice");
@@ -59,7 +59,7 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R3_SaveAndReopenGiveTheSameDiagram() {
+  public void SaveAndReopenGiveTheSameDiagram() {
     Connectors()[2].Label.Text = "Stock";
     Connectors()[1].Location = new PointF(500, 120);
     View.Document.OfType<GoComment>().First().Position = new PointF(30, 500);
@@ -75,7 +75,7 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R4_LabelsSitAtTheirSegmentPercentageAndOffset() {
+  public void LabelsSitAtTheirSegmentPercentageAndOffset() {
     Assert.Equal(new PointF(260, 280), Flow("check order").Label.Center);
     Assert.Equal(new PointF(720, 324), Flow("approve").Label.Center);
     Assert.Equal(new PointF(600, 280), Flow("ship").Label.Center);
@@ -97,7 +97,7 @@ public class ProcessorTests : IDisposable {
   }
 
   [Fact]
-  public void R5_PastedPairFlowAndCommentHaveTheirOwnParts() {
+  public void PastedPairFlowAndCommentHaveTheirOwnParts() {
     Ui.Load(form, Pair + "<flow from='p' to='q' points='0 0 50 40 100 0' label='go' /><comment xy='0 90' text='note' /></root>");
     List<string> before = Describe();
     // The flow is selected before its connectors.
