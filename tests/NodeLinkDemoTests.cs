@@ -7,7 +7,8 @@ using Northwoods.Go;
 using Xunit;
 using Node_Link_Demo;
 
-// The jobs through Form1 as Main creates it, then the scrolling rules they rest on.
+// Form1 as Main creates it, with its record node and sequenced nodes, then the scrolling rules they
+// rest on.
 public class NodeLinkDemoTests : IDisposable {
   readonly Form1 form;
   readonly GoView view;

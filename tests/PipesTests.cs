@@ -6,8 +6,9 @@ using Northwoods.Go;
 using Xunit;
 using Pipes;
 
-// The jobs, then the rules they rest on. The n-th piece added has its icon's corner at
-// (25 + 125 * (n % 6), 25 + 125 * (n / 6)): a first cross spans 25-100, a second horizontal 150-250.
+// The pieces, tools and commands, then the rules they rest on. The n-th piece added has its icon's
+// corner at (25 + 125 * (n % 6), 25 + 125 * (n / 6)): a first cross spans 25-100, a second horizontal
+// 150-250.
 public class PipesTests : IDisposable {
   const int Cross = 4, Horizontal = 5, Vertical = 6;
   readonly Form1 form;
