@@ -49,11 +49,8 @@ namespace Pipes
                 {
                     foreach (StickyNode n in sel)
                     {
-                        GoNodePortEnumerator ports = n.Ports;
-                        foreach (IGoPort p in ports)
+                        foreach (StickyPort port in n.Ports)
                         {
-                            StickyPort port = (StickyPort)p;
-
                             // A link is kept only when both ends are selected; both sides are
                             // cleared so neither port points at the other.
                             if (port.ConnectedTo != null && !sel.Contains((GoObject)port.ConnectedTo.Node))
@@ -102,8 +99,7 @@ namespace Pipes
 
             c.Add(s);
 
-            GoNodePortEnumerator ports = s.Ports;
-            foreach (IGoPort p in ports)
+            foreach (IGoPort p in s.Ports)
             {
                 StickyPort port = p as StickyPort;
                 if (port != null && port.ConnectedTo != null)
@@ -124,10 +120,8 @@ namespace Pipes
                 //remove connections of selection
                 foreach (StickyNode n in this.Selection)
                 {
-                    GoNodePortEnumerator ports = n.Ports;
-                    foreach (IGoPort p in ports)
+                    foreach (StickyPort port in n.Ports)
                     {
-                        StickyPort port = (StickyPort)p;
                         // Cleared on the first port seen, so this setup block runs once per drag
                         // even if it returns early later on.
                         firstRun = false;
@@ -160,10 +154,8 @@ namespace Pipes
                 bool added = false;
                 foreach (StickyNode n in EffectiveSelection)
                 {
-                    GoNodePortEnumerator ports = n.Ports;
-                    foreach (IGoPort p in ports)
+                    foreach (StickyPort port in n.Ports)
                     {
-                        StickyPort port = (StickyPort)p;
                         if (added == false && port.ConnectedTo == null)
                         {
                             possibleNodes.Add(n);
@@ -175,11 +167,8 @@ namespace Pipes
 
                 foreach (StickyNode n in possibleNodes)
                 {
-                    GoNodePortEnumerator ports = n.Ports;
-                    foreach (IGoPort p in ports)
+                    foreach (StickyPort port in n.Ports)
                     {
-                        StickyPort port = (StickyPort)p;
-
                         // Candidates are cut loose from any node outside the effective selection,
                         // as in the first loop, so they can come apart.
                         if (port.ConnectedTo != null && !EffectiveSelection.Contains((GoObject)port.ConnectedTo.Node))
@@ -263,13 +252,11 @@ namespace Pipes
             {
                 foreach (IGoPort iB in sticker.Ports)
                 {
-                    IGoGraphPart a = iA as IGoGraphPart;
-                    IGoGraphPart b = iB as IGoGraphPart;
                     StickyPort pA = iA as StickyPort;
                     StickyPort pB = iB as StickyPort;
 
-                    RectangleF rA = a.GoObject.Bounds;
-                    RectangleF rB = b.GoObject.Bounds;
+                    RectangleF rA = iA.GoObject.Bounds;
+                    RectangleF rB = iB.GoObject.Bounds;
 
                     if (rA.IntersectsWith(rB))
                     {
@@ -401,22 +388,16 @@ namespace Pipes
             GoCollection c = new GoCollection();
             foreach (StickyNode n in possibleNodes)
             {
-                GoNodePortEnumerator ports = n.Ports;
-                foreach (IGoPort p in ports)
+                foreach (StickyPort port in n.Ports)
                 {
-                    StickyPort port = (StickyPort)p;
-
                     // The collection c is not cleared between ports, so picks add up and an
                     // overlapping node can be highlighted more than once.
                     View.Document.PickObjectsInRectangle(n.GoObject.Bounds, GoPickInRectangleStyle.SelectableOnlyIntersectsBounds, c, 999999);
 
                     foreach (StickyNode s in c)
                     {
-                        GoNodePortEnumerator ports2 = s.Ports;
-                        foreach (IGoPort p2 in ports2)
+                        foreach (StickyPort port2 in s.Ports)
                         {
-                            StickyPort port2 = (StickyPort)p2;
-
                             if (port2.CanConnectTo(port) && port2 != port.ConnectedTo)
                             {
                                 GoRectangle r = new GoRectangle();
